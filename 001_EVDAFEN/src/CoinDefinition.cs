@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class CoinDefinition
+{
+	public CoinType Type;
+	public string Clip = "Idle";
+	public int Value;
+	public AudioClip[] PickupSounds;
+}

@@ -1,0 +1,103 @@
+using UnityEngine;
+
+public class DeathLineHurryUpEffects : MonoBehaviour
+{
+    public GameContext GameContext;
+    public RisingDeathLine DeathLine;
+    public WarningSign WarningSign;
+    public TrackingCamera GameCamera;
+    public ParticleSystem DustParticles;
+    public ParticleSystem StoneParticles;
+
+    public AudioClip AnticipationSound;
+    public AudioClip RumbleSound;
+    public AudioClip SwoopSound;
+    public float ParticleSpawnOffset;
+
+    protected bool _preShakeActive;
+    protected ParticleSystem _dustParticlesInstance;
+    protected ParticleSystem _stoneParticlesInstance;
+    protected int _shakesCount;
+
+    protected void Start()
+    {
+        DeathLine.SpeedIncreaseImminent += OnSpeedIncreaseImminent;
+        DeathLine.StartedRising += OnStartedRising;
+        DeathLine.SpeedIncreased += OnSpeedIncreased;
+
+        _dustParticlesInstance = (ParticleSystem)Instantiate(DustParticles);
+        _stoneParticlesInstance = (ParticleSystem)Instantiate(StoneParticles);
+        _dustParticlesInstance.transform.parent = transform;
+        _stoneParticlesInstance.transform.parent = transform;
+
+        WarningSign.Prepare("ig_hurry_first");
+    }
+
+    protected void OnStartedRising()
+    {
+        UpdateParticleLocation();
+
+        GameCamera.Shake(1.4f, 0.3f);
+        EVDAFEN.Audio.Play(RumbleSound);
+        EVDAFEN.Audio.Play(SwoopSound);
+        WarningSign.Show();
+        StartCoroutine(SpawnDust(_dustParticlesInstance, 1));
+        StartCoroutine(SpawnDust(_stoneParticlesInstance, 1));
+        _shakesCount = 0;
+    }
+
+    protected void OnSpeedIncreased()
+    {
+        UpdateParticleLocation();
+
+        GameCamera.Shake(1.4f, 0.3f);
+        EVDAFEN.Audio.Play(RumbleSound);
+        EVDAFEN.Audio.Play(SwoopSound);
+        WarningSign.Show();
+        _preShakeActive = false;
+        _shakesCount++;
+        StartCoroutine(SpawnDust(_dustParticlesInstance, 1));
+        StartCoroutine(SpawnDust(_stoneParticlesInstance, 2 + Mathf.Min(2, Mathf.FloorToInt((_shakesCount - 1)/2.0f))));
+    }
+
+    private void UpdateParticleLocation()
+    {
+        _dustParticlesInstance.transform.localPosition = new Vector3(0, GameContext.Player.Movement.Position.y + ParticleSpawnOffset, 3);
+        _stoneParticlesInstance.transform.localPosition = new Vector3(0, GameContext.Player.Movement.Position.y + ParticleSpawnOffset, 6);
+    }
+
+    protected void OnSpeedIncreaseImminent(float pTimeToIncrease)
+    {
+        if (!_preShakeActive && pTimeToIncrease <= 1.5f)
+        {
+            EVDAFEN.Audio.Play(AnticipationSound);
+            GameCamera.Shake(120, 0.05f);
+            _preShakeActive = true;
+            WarningSign.Prepare("ig_hurry_generic" + Random.Range(0,6).ToString());
+        }
+    }
+
+    protected System.Collections.IEnumerator SpawnDust(ParticleSystem pSystem, int pAmount)
+    {
+        pSystem.enableEmission = true;
+
+        for (int i = 0; i < pAmount; i += 1)
+        {
+            pSystem.Stop(true);
+            pSystem.Play(true);
+
+            yield return new WaitForSeconds(0.1f);
+        }
+
+        pSystem.enableEmission = false;
+        
+        foreach (Transform sub in pSystem.transform)
+        {
+            ParticleSystem sys = sub.gameObject.GetComponent<ParticleSystem>();
+            if (sys != null)
+            {
+                sys.enableEmission = false;
+            }
+        }
+    }
+}

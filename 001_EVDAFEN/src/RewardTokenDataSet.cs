@@ -1,0 +1,7 @@
+using EVDAFEN;
+using UnityEngine;
+
+public class RewardTokenDataSet : ScriptableObject
+{
+    public RewardTokenDatabase.Reward[] Rewards;
+}

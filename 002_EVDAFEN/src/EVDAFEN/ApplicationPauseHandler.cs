@@ -1,0 +1,7 @@
+/*
+ * Declares a handler type that takes one bool pause flag and returns nothing.
+ */
+namespace EVDAFEN
+{
+	public delegate void ApplicationPauseHandler( bool pOnPause );
+}

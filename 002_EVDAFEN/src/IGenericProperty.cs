@@ -1,0 +1,7 @@
+/// <summary>
+/// Implementers expose a read-only string property name.
+/// </summary>
+public interface IGenericProperty
+{
+	string propertyName { get; }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Four curve kinds a spline can use, numbered from zero.
+/// </summary>
+public enum SplineType : int
+{
+	StraightLine,
+	QuadraticBezier,
+	CubicBezier,
+	CatmullRom,
+}
