@@ -33,10 +33,10 @@ namespace EVDAFEN
 		//get the platform id of the achievment
 		public string localPlatformId
 		{
-			get { return IdForPlatform(qualeVex.edition); }
+			get { return IdForPlatform(uFuga.edition); }
 		}
 
-		public string IdForPlatform(qualeVex.Edition pEdition)
+		public string IdForPlatform(uFuga.Edition pEdition)
 		{
 			string id = pEdition.ToString();			
 			if(ids.ContainsKey(id))

@@ -24,8 +24,8 @@ namespace EVDAFEN
 			ParseAchievements();
 			Load();
 
-			qualeVex.onApplicationPause += OnApplicationPaused;
-			qualeVex.onApplicationQuit += OnApplicationQuit;
+			uFuga.onApplicationPause += OnApplicationPaused;
+			uFuga.onApplicationQuit += OnApplicationQuit;
 
 			Init();
 		}
@@ -68,7 +68,7 @@ namespace EVDAFEN
 		public void Reset()
 		{
 			// Stored entries are deleted first, and Save then writes the zeroed values back.
-			qualeVex.Storage.achievements.Delete();
+			uFuga.Storage.achievements.Delete();
 			foreach(KeyValuePair<string, Achievement> keyVal in _achievements)
 			{
 				keyVal.Value.Reset();
@@ -79,7 +79,7 @@ namespace EVDAFEN
 		public void Load()
 		{
 			uDebug.Log(uDebug.Level.INFO, "Load");
-			foreach(KeyValuePair<string, string> pair in qualeVex.Storage.achievements.GetAll())
+			foreach(KeyValuePair<string, string> pair in uFuga.Storage.achievements.GetAll())
 			{
 				// Saved entries for ids that are no longer defined are ignored. A value of 10%4
 				// restores max 10 and current 4, and Report then marks that progress as already
@@ -105,9 +105,9 @@ namespace EVDAFEN
 			{
 				StringBuilder value = new StringBuilder();
 				value.Append(keyvalue.Value.max).Append("%").Append(keyvalue.Value.current);
-				qualeVex.Storage.achievements.Set(keyvalue.Key, value.ToString(), true);
+				uFuga.Storage.achievements.Set(keyvalue.Key, value.ToString(), true);
 			}
-			qualeVex.Storage.achievements.Save();
+			uFuga.Storage.achievements.Save();
 
 			//Finally report progress.
 			Report();

@@ -11,6 +11,50 @@ using UnityEngine;
 
 namespace EVDAFEN
 {
+	/// <summary>
+	/// Leaderboard service: opens the leaderboard dialog and submits scores. Instance is made once
+	/// and picks the implementation for the platform.
+	/// </summary>
+	public abstract class LeaderboardManager
+	{
+		private static LeaderboardManager _instance;
+
+		public static LeaderboardManager Instance
+		{
+			get
+			{
+				if (null == _instance)
+				{
+					if (Application.platform == RuntimePlatform.IPhonePlayer)
+					{
+						_instance = new GameCenterLeaderboardManager();
+					}
+					else
+					{
+						_instance = new DummyLeaderboardManager();
+					}
+				}
+
+				return _instance;
+			}
+		}
+
+		/// <summary>
+		/// Connects to the service; nothing to do unless a platform needs it.
+		/// </summary>
+		public virtual void Initialize()
+		{
+		}
+
+		public abstract void OpenLeaderboardDialog();
+
+		public abstract void OpenLeaderboardDialog(string pLeaderboardId);
+
+		public abstract void SubmitScore(Leaderboard pLeaderboard, string pName, int pScore);
+
+		protected abstract Leaderboard InternalCreateLeaderboard(string pLeaderboardId);
+	}
+
 	/**
 	 * Leaderboard manager that does nothing; used where no leaderboard service is available.
 	 * InternalCreateLeaderboard returns null.

@@ -12,6 +12,51 @@ using System.Collections.Generic;
 namespace EVDAFEN 
 {
 	/// <summary>
+	/// Analytics service: plain and timed events, with or without parameters. Instance is made once
+	/// and picks the implementation for the platform.
+	/// </summary>
+	public abstract class MetricsManager
+	{
+		private static MetricsManager _instance;
+
+		public static MetricsManager Instance
+		{
+			get
+			{
+				if (null == _instance)
+				{
+					if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
+					{
+						_instance = new FlurryMetricsManager();
+					}
+					else
+					{
+						_instance = new DummyMetricsManager();
+					}
+				}
+
+				return _instance;
+			}
+		}
+
+		public abstract bool SupportsTimedEvents { get; }
+
+		public abstract bool SupportsEventParameters { get; }
+
+		public abstract void Initialize();
+
+		public abstract void LogEvent(string pLogEvent);
+
+		public abstract void LogEvent(string pLogEvent, Dictionary<string, string> pParameters);
+
+		public abstract void BeginTimedEvent(string pLogEvent, Dictionary<string, string> pParameters);
+
+		public abstract void BeginTimedEvent(string pLogEvent);
+
+		public abstract void EndTimedEvent(string pLogEvent);
+	}
+
+	/// <summary>
 	/// Metrics manager - provides a generic API for Flurry/other metrics.  Does not support any
 	/// OpenFeint-like online features which some metrics might supply.
 	/// </summary>

@@ -11,6 +11,85 @@ using System.Collections.Generic;
 
 namespace EVDAFEN
 {
+	/// <summary>
+	/// Offer-wall service: shows the wall and featured offers, reports actions and passes on the
+	/// currency the player earned. Instance is made once and picks the implementation for the
+	/// platform.
+	/// </summary>
+	public abstract class OfferWallManager
+	{
+		private static OfferWallManager _instance;
+
+		public event Action<string, int> RedeemedCurrency;
+		public event Action Initialized;
+		public event Action ShowedFeaturedOffer;
+
+		public static OfferWallManager Instance
+		{
+			get
+			{
+				if (null == _instance)
+				{
+					if (Application.platform == RuntimePlatform.Android)
+					{
+						_instance = new W3iOfferWallManager();
+					}
+					else
+					{
+						_instance = new DummyOfferWallManager();
+					}
+				}
+
+				return _instance;
+			}
+		}
+
+		public abstract void Initialize();
+
+		public abstract void ShowOfferWall(Vector2 pPointAtScreenPositionWhenIpad);
+
+		public abstract bool HasFeaturedOffer { get; }
+
+		public abstract void ShowFeaturedOffer();
+
+		public abstract bool IsInitialized { get; }
+
+		public abstract void PostAction(int pActionId);
+
+		/// <summary>
+		/// Counts the calls per counter id and shows a featured offer on call number pFirst, then
+		/// on every pInterval-th call after it; e.g. first 3 and interval 2 show on calls 3, 5, 7.
+		/// The count is kept in uFuga.Storage.persistent.
+		/// </summary>
+		public void ShowFeaturedOfferEveryXTimes(int pFirst, int pInterval, string pCounterId)
+		{
+			string key = "FeaturedOfferCounter_" + pCounterId;
+			int count = uFuga.Storage.persistent.GetInt(key) + 1;
+			uFuga.Storage.persistent.Set(key, count);
+
+			if (count == pFirst || (count > pFirst && pInterval > 0 && (count - pFirst) % pInterval == 0))
+			{
+				ShowFeaturedOffer();
+			}
+		}
+
+		protected void RedeemCurrency(string pCurrency, int pAmount)
+		{
+			if (RedeemedCurrency != null)
+			{
+				RedeemedCurrency(pCurrency, pAmount);
+			}
+		}
+
+		protected void OnShowedFeaturedOffer()
+		{
+			if (ShowedFeaturedOffer != null)
+			{
+				ShowedFeaturedOffer();
+			}
+		}
+	}
+
 	/**
 	 * Adapter for any Offerwall to use.
 	 */

@@ -12,6 +12,63 @@ using EVDAFEN;
 namespace EVDAFEN
 {
 	/// <summary>
+	/// Native popups: messages with one or two buttons and text prompts. Instance is made once and
+	/// picks the implementation for the platform.
+	/// </summary>
+	public abstract class PopupManager
+	{
+		private static PopupManager _instance;
+
+		/// <summary>
+		/// Gets the index of the pressed button, or -1 when it is not known.
+		/// </summary>
+		public delegate void MessageCallback(int pButtonIndex);
+		public delegate void SingleFieldPromptCallback(bool pOk, string pText);
+		public delegate void DoubleFieldPromptCallback(bool pOk, string pText1, string pText2);
+
+		public static PopupManager Instance
+		{
+			get
+			{
+				if (null == _instance)
+				{
+					if (Application.platform == RuntimePlatform.Android)
+					{
+						_instance = new AndroidPopupManager();
+					}
+					else
+					{
+						_instance = new DummyPopupManager();
+					}
+				}
+
+				return _instance;
+			}
+		}
+
+		public abstract void ShowMessageWithButton(string pTitle, string pMsg, string pBtn, PopupManager.MessageCallback pOnResponse);
+
+		public abstract void ShowMessageWithButtons(string pTitle, string pMsg, string pBtn1, string pBtn2, PopupManager.MessageCallback pOnResponse);
+
+		public abstract void ShowPrompt(string pTitle, string pMsg, string pPlaceholder, PopupManager.SingleFieldPromptCallback pCallback);
+
+		public abstract void ShowPromptWithTwoFields(string pTitle, string pMsg, string pPlaceholder1, string pPlaceholder2, PopupManager.DoubleFieldPromptCallback pCallback);
+
+		public abstract void ShowPasswordPrompt(string pTitle, string pMsg, string pPlaceholder, PopupManager.DoubleFieldPromptCallback pCallback);
+
+		/// <summary>
+		/// Shows a busy indicator; does nothing unless a platform has one.
+		/// </summary>
+		public virtual void ShowLoader(string pText)
+		{
+		}
+
+		public virtual void HideLoader()
+		{
+		}
+	}
+
+	/// <summary>
 	/// Android popup manager, using Etcetera.
 	/// </summary>
 	public class AndroidPopupManager : PopupManager

@@ -1,0 +1,4 @@
+// Stand-in for 2D Toolkit's nine-sliced sprite.
+public class tk2dSlicedSprite : tk2dBaseSprite
+{
+}

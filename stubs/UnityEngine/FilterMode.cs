@@ -1,0 +1,10 @@
+// Part of the engine stand-in: how a texture is sampled.
+namespace UnityEngine
+{
+	public enum FilterMode
+	{
+		Point = 0,
+		Bilinear = 1,
+		Trilinear = 2
+	}
+}

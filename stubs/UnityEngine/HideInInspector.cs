@@ -1,0 +1,9 @@
+// Part of the engine stand-in: hides a field in the editor (no effect here).
+using System;
+
+namespace UnityEngine
+{
+	public sealed class HideInInspector : Attribute
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// Part of the engine stand-in: how the device reaches the internet.
+namespace UnityEngine
+{
+	public enum NetworkReachability
+	{
+		NotReachable = 0,
+		ReachableViaCarrierDataNetwork = 1,
+		ReachableViaLocalAreaNetwork = 2
+	}
+}

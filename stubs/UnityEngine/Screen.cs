@@ -1,0 +1,19 @@
+// Part of the engine stand-in: a fixed portrait screen.
+namespace UnityEngine
+{
+	public static class Screen
+	{
+		public static int width
+		{
+			get { return 640; }
+		}
+
+		public static int height
+		{
+			get { return 960; }
+		}
+
+		// Stored only.
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+	}
+}

@@ -1,0 +1,11 @@
+// Part of the engine stand-in: pixel formats of a texture.
+namespace UnityEngine
+{
+	public enum TextureFormat
+	{
+		Alpha8 = 1,
+		RGB24 = 3,
+		RGBA32 = 4,
+		ARGB32 = 5
+	}
+}
