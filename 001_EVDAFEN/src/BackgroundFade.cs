@@ -92,7 +92,7 @@ public class BackgroundFade : MonoBehaviour
             {
                 _visible = value;
 
-                _alphaTweener.Start(_currentAlpha, value ? FadedInAlpha : FadedOutAlpha, FadeTime, EaseType.OutCubic);
+                _alphaTweener.Start(_currentAlpha, value ? FadedInAlpha : FadedOutAlpha, FadeTime, EaseType.CubicOut);
 
                 if (_children != null)
                 {

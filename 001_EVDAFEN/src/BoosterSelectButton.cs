@@ -15,7 +15,7 @@ public class BoosterSelectButton : MonoBehaviour
     public tk2dTextMesh FreeText;
     public tk2dTextMesh PriceText;
     public tk2dTextMesh StockText;
-    public NewSun Shine;
+    public Sun Shine;
 
     private BoosterMetadata _boosterMetadata;
     private bool _isFreeBooster;
@@ -130,7 +130,7 @@ public class BoosterSelectButton : MonoBehaviour
                     GameParameters.EnableBooster(this.BoosterMetadata.Id , IsFreeBooster);
                 }
 
-                if (BoosterMetadata.Combination != BoosterMetadata.CombinationType.None && CombinationEnabled != null)
+                if (BoosterMetadata.Combination != BoosterCombination.None && CombinationEnabled != null)
                 {
                     CombinationEnabled(BoosterMetadata);
                 }

@@ -433,7 +433,7 @@ public sealed class Floor : MonoBehaviour
 		if (_heightOffsetTweener == null) {
 		    _heightOffsetTweener = new ScalarTweener(ScalarTweener.TimescaleMode.Normal);
 		}
-		_heightOffsetTweener.Start(prevOffset, pTargetOffset, pDelay, pTime, EaseType.InOutQuad);
+		_heightOffsetTweener.Start(prevOffset, pTargetOffset, pDelay, pTime, EaseType.QuadInOut);
 	}
 
 }

@@ -47,7 +47,7 @@ public class PickupGenerator : MonoBehaviour, IPickupProvider
         this._myTransform = this.transform;
         this._levelGenerator = this.GetComponent<LevelGenerator>();
         this._levelGenerator.FloorCreated += this.OnFloorCreated;
-        this._coinPool = new PrefabPool(this.CoinPrefab, 100, PrefabPool.RecyclingStrategy.Enable);
+        this._coinPool = new PrefabPool(this.CoinPrefab, 100, PrefabPool.RecyclingStrategy.Deactivate);
         this.GameContext.GameStarted += OnGameStarted;
     }
 

@@ -9,7 +9,7 @@ public class PostgameLevelupMenuState : MenuState
 
 	public static float SpeedMultiplier = 0.65f;
 
-	public SimpleSun		Shine;
+	public Sun		Shine;
 	
 	public tk2dTextMesh		Title;
 	public tk2dTextMesh		Rank;

@@ -35,7 +35,7 @@ public class ProgressBar : MonoBehaviour
 
     public void AnimateTo(float pTargetValue, float pTime)
     {
-        _animator.Start(PercentFilled, Mathf.Clamp01(pTargetValue), pTime, EaseType.EaseLinear);
+        _animator.Start(PercentFilled, Mathf.Clamp01(pTargetValue), pTime, EaseType.Linear);
     }
 
     void Update()

@@ -45,7 +45,7 @@ public class RewardTokenCashinMenuState : MenuState
 	/// <summary>
 	/// The shine visual effect.
 	/// </summary>
-	public SimpleSun Shine;
+	public Sun Shine;
 
     public StuntManager StuntManager;
 	

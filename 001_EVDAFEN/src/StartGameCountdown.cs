@@ -91,7 +91,7 @@ public class StartGameCountdown : MonoBehaviour
         SetText("ig_ready", ReadyColor1, ReadyColor2);
         transform.localScale = Vector3.zero;
 		_myParent.transform.localScale = Vector3.one;
-        Go.to(transform, 0.7f * _speedMod, new TweenConfig() { easeType = EaseType.EaseOutExpo }.scale(Vector3.one * 2f));
+        Go.to(transform, 0.7f * _speedMod, new TweenConfig() { easeType = EaseType.ExpoOut }.scale(Vector3.one * 2f));
 		Invoke("ShowGo", 3.5f * _speedMod);
 		
 		Audio.Play(ReadySoundEffect);
@@ -109,7 +109,7 @@ public class StartGameCountdown : MonoBehaviour
 		}
         transform.localScale = Vector3.zero;
 		_myParent.transform.localScale = Vector3.one;
-        Go.to(transform, 0.7f * _speedMod, new TweenConfig() { easeType = EaseType.EaseOutExpo }.scale(Vector3.one * 3f));
+        Go.to(transform, 0.7f * _speedMod, new TweenConfig() { easeType = EaseType.ExpoOut }.scale(Vector3.one * 3f));
 		
 		Audio.Play(GoSoundEffect);
 		

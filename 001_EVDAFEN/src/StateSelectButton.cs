@@ -5,7 +5,7 @@ public class StateSelectButton : MonoBehaviour
 	public tk2dSprite Icon;
 	public tk2dSlicedSprite BackgroundOn;
 	public tk2dSlicedSprite YellowCheckbox;
-	public NewSun Shine;
+	public Sun Shine;
 
 	public void SetState(bool on)
 	{

@@ -9,7 +9,7 @@ public class StuntCashinMenuState : MenuState
 	public StuntManager StuntManager;
 	public RankProgress RankProgress;
     public StuntListItem StuntListItem;
-    public SimpleSun Shine;
+    public Sun Shine;
 	public AudioClip SlideInSoundEffect;
 	
     protected PostGameParameters _postgameParameter;

@@ -130,6 +130,12 @@ public class Sun: MonoBehaviour
 			_alpha = 1.0f;
 		}
 	}
+
+	public void FadeIn(float pDelay, float pTime)
+	{
+		_alphaTweener.Stop();
+		_alphaTweener.Start(_alpha, 1.0f, pDelay, pTime, EaseType.Linear);
+	}
 	
 	private void Redraw()
 	{	

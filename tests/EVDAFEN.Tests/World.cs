@@ -55,7 +55,13 @@ namespace EVDAFEN.Tests
 				}
 			}
 			foreach (KeyValuePair<FieldInfo, object> field in _initialStatics)
-				field.Key.SetValue(null, field.Value);
+			{
+				// An object of the game's own made by a type initializer is made anew, as a new process would.
+				object value = field.Value;
+				if (value != null && value.GetType().Assembly == pAssembly && !(value is Delegate) && value.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+					value = Activator.CreateInstance(value.GetType(), true);
+				field.Key.SetValue(null, value);
+			}
 		}
 
 		private static void Record(Type pType)

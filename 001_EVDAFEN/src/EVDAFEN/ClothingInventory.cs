@@ -126,5 +126,24 @@ namespace EVDAFEN
 			return data;
 		}
 
+		public void Deserialize (JValue pJson)
+		{
+			_ownedShirtColors.Clear ();
+			_ownedPantsColors.Clear ();
+			_ownedSkinColors.Clear ();
+			_ownedHats.Clear ();
+
+			if (!pJson.IsNull) {
+				foreach (JValue color in pJson ["shirts"])
+					_ownedShirtColors.Add ((int)color);
+				foreach (JValue color in pJson ["pants"])
+					_ownedPantsColors.Add ((int)color);
+				foreach (JValue color in pJson ["skins"])
+					_ownedSkinColors.Add ((int)color);
+				foreach (JValue hat in pJson ["hats"])
+					_ownedHats.Add ((string)hat);
+			}
+		}
+
 	}
 }

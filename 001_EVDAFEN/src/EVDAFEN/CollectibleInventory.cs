@@ -48,5 +48,12 @@ namespace EVDAFEN
 		{
 			return JValue.FromEnumerable (_ownedCollectibles);
 		}
+
+		public void Deserialize (JValue pJson)
+		{
+			_ownedCollectibles.Clear ();
+			foreach (JValue id in pJson)
+				_ownedCollectibles.Add ((string)id);
+		}
 	}
 }

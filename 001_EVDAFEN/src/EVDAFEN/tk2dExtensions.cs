@@ -52,7 +52,7 @@ namespace EVDAFEN
 		/// <param name='pMaximumWidth'>
 		/// Maximum Width of the final meshes.
 		/// </param>
-		public static void ScaleToFit(tk2dTextMesh pTargetMesh, float pMaximumWidth)
+		public static void ScaleToFit(this tk2dTextMesh pTargetMesh, float pMaximumWidth)
 		{
 			ScaleToFitUniform(pTargetMesh, pMaximumWidth);
 		}
@@ -85,7 +85,7 @@ namespace EVDAFEN
 			}
 		}
 		
-		public static void WordWrap(tk2dTextMesh pTargetMesh, float pMaximumLineWidth)
+		public static void WordWrap(this tk2dTextMesh pTargetMesh, float pMaximumLineWidth)
 		{
 			pTargetMesh.text = GetWordWrappedString(pTargetMesh.text, pTargetMesh, pMaximumLineWidth);
 			pTargetMesh.Commit();
@@ -131,7 +131,7 @@ namespace EVDAFEN
 			return GetStringLength(pTextMesh.font, pTextMesh.Spacing, pTextMesh.text) * pTextMesh.scale.x;
 		}
 		
-		public static float GetStringLength(tk2dTextMesh pTextMesh, string pText)
+		public static float GetStringLength(this tk2dTextMesh pTextMesh, string pText)
 		{
 			return GetStringLength(pTextMesh.font, pTextMesh.Spacing, pText) * pTextMesh.scale.x;
 		}

@@ -1,0 +1,18 @@
+namespace EVDAFEN
+{
+	/// <summary>
+	/// A floor that breaks after the player lands on it (BreakingFloor).
+	/// </summary>
+	public class BreakableFloorDescription : IFloorDescription
+	{
+		public BreakableFloorDescription(int pWidth)
+		{
+			Width = pWidth;
+		}
+
+		/// <summary>
+		/// Width in segments.
+		/// </summary>
+		public int Width { get; private set; }
+	}
+}

@@ -1,0 +1,18 @@
+namespace EVDAFEN
+{
+	/// <summary>
+	/// A floor that bounces the player up (BumperFloor).
+	/// </summary>
+	public class BumperFloorDescription : IFloorDescription
+	{
+		public BumperFloorDescription(int pWidth)
+		{
+			Width = pWidth;
+		}
+
+		/// <summary>
+		/// Width in segments.
+		/// </summary>
+		public int Width { get; private set; }
+	}
+}

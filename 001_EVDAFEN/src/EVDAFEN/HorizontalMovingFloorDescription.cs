@@ -1,0 +1,18 @@
+namespace EVDAFEN
+{
+	/// <summary>
+	/// A floor that moves from side to side (HorizontalMovingFloor).
+	/// </summary>
+	public class HorizontalMovingFloorDescription : IFloorDescription
+	{
+		public HorizontalMovingFloorDescription(int pWidth)
+		{
+			Width = pWidth;
+		}
+
+		/// <summary>
+		/// Width in segments.
+		/// </summary>
+		public int Width { get; private set; }
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace EVDAFEN
+{
+	public interface IFloorProvider
+	{
+		LinkedList<Floor> Floors { get; }
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace EVDAFEN
+{
+	public interface IPickupProvider
+	{
+		LinkedList<Pickup> Pickups { get; }
+
+		LinkedList<CoinPickup> CoinPickups { get; }
+	}
+}

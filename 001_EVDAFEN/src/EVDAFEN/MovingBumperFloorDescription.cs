@@ -1,0 +1,18 @@
+namespace EVDAFEN
+{
+	/// <summary>
+	/// A bumper floor that moves from side to side (BumperFloor and HorizontalMovingFloor).
+	/// </summary>
+	public class MovingBumperFloorDescription : IFloorDescription
+	{
+		public MovingBumperFloorDescription(int pWidth)
+		{
+			Width = pWidth;
+		}
+
+		/// <summary>
+		/// Width in segments.
+		/// </summary>
+		public int Width { get; private set; }
+	}
+}

@@ -1,0 +1,18 @@
+namespace EVDAFEN
+{
+	/// <summary>
+	/// A bumper floor that tilts (TiltBumperFloor).
+	/// </summary>
+	public class TiltBumperFloorDescription : IFloorDescription
+	{
+		public TiltBumperFloorDescription(int pWidth)
+		{
+			Width = pWidth;
+		}
+
+		/// <summary>
+		/// Width in segments.
+		/// </summary>
+		public int Width { get; private set; }
+	}
+}
