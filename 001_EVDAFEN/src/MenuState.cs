@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -29,37 +28,40 @@ public class MenuState : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		throw new NotImplementedException("issue #4");
 	}
 
 	protected virtual void LateUpdate()
 	{
-		throw new NotImplementedException("issue #4");
 	}
 
+	/// <summary>
+	/// Called by the collection when the state becomes active; the state calls OnEnteredState once it is in.
+	/// </summary>
 	protected virtual void EnterState(object pExtraParameter)
 	{
-		throw new NotImplementedException("issue #4");
+		Invoke("OnEnteredState", TweenInBistates());
 	}
 
+	/// <summary>
+	/// Called by the collection when the state is left; the state calls OnLeftState once it is out.
+	/// </summary>
 	public virtual void LeaveState()
 	{
-		throw new NotImplementedException("issue #4");
+		Invoke("OnLeftState", TweenOutBistates());
 	}
 
 	protected virtual void OnBack()
 	{
-		throw new NotImplementedException("issue #4");
 	}
 
 	protected void OnEnteredState()
 	{
-		throw new NotImplementedException("issue #4");
+		MenuStateCollection.OnStateEntered(this);
 	}
 
 	protected void OnLeftState()
 	{
-		throw new NotImplementedException("issue #4");
+		MenuStateCollection.OnStateLeft(this);
 	}
 
 	/// <summary>
@@ -67,7 +69,15 @@ public class MenuState : MonoBehaviour
 	/// </summary>
 	protected float TweenInBistates()
 	{
-		throw new NotImplementedException("issue #4");
+		float time = 0f;
+		foreach (TransformBistate bistate in GetComponentsInChildren<TransformBistate>())
+		{
+			if (!bistate.ManualControl)
+			{
+				time = Mathf.Max(time, bistate.TweenIn());
+			}
+		}
+		return time;
 	}
 
 	/// <summary>
@@ -75,6 +85,24 @@ public class MenuState : MonoBehaviour
 	/// </summary>
 	protected float TweenOutBistates()
 	{
-		throw new NotImplementedException("issue #4");
+		float time = 0f;
+		foreach (TransformBistate bistate in GetComponentsInChildren<TransformBistate>())
+		{
+			if (!bistate.ManualControl)
+			{
+				time = Mathf.Max(time, bistate.TweenOut());
+			}
+		}
+		return time;
+	}
+
+	internal void Enter(object pExtraParameter)
+	{
+		EnterState(pExtraParameter);
+	}
+
+	internal void HandleBackKey()
+	{
+		OnBack();
 	}
 }

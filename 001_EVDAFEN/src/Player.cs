@@ -7,9 +7,9 @@ using UnityEngine;
 /// </summary>
 public class Player : MonoBehaviour
 {
-	private readonly List<Power> _activePowers = new List<Power>();
+	public GameContext GameContext;
 
-	public GameContext GameContext { get; private set; }
+	private readonly List<Power> _activePowers = new List<Power>();
 
 	public PlayerController Controller { get; private set; }
 
@@ -19,6 +19,9 @@ public class Player : MonoBehaviour
 
 	public PlayerBodySprite Sprite { get; private set; }
 
+	/// <summary>
+	/// The powers switched on and not yet off.
+	/// </summary>
 	public IEnumerable<Power> ActivePowers
 	{
 		get { return _activePowers; }
@@ -30,5 +33,24 @@ public class Player : MonoBehaviour
 		Movement = GetComponent<PlayerMovement>();
 		PickupCollector = GetComponent<PlayerPickupCollector>();
 		Sprite = GetComponentInChildren<PlayerBodySprite>();
+		GameContext.PowerSwitchedOn += OnPowerSwitchedOn;
+		GameContext.PowerSwitchedOff += OnPowerSwitchedOff;
+	}
+
+	private void OnPowerSwitchedOn(Power pPower)
+	{
+		if (!_activePowers.Contains(pPower))
+		{
+			_activePowers.Add(pPower);
+			Debug.Log("Round: " + pPower.GetType().Name + " on");
+		}
+	}
+
+	private void OnPowerSwitchedOff(Power pPower)
+	{
+		if (_activePowers.Remove(pPower))
+		{
+			Debug.Log("Round: " + pPower.GetType().Name + " off");
+		}
 	}
 }

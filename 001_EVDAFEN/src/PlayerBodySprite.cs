@@ -1,4 +1,4 @@
-using System;
+using EVDAFEN;
 using UnityEngine;
 
 /// <summary>
@@ -26,19 +26,63 @@ public class PlayerBodySprite : MonoBehaviour
 		Huge = 15
 	}
 
-	public Color Color { get; set; }
+	public float HalfHeight = 1.4f;
+
+	/// <summary>
+	/// The sounds of the body's voice.
+	/// </summary>
+	public VoiceSkinManifest Voice;
+
+	private tk2dAnimatedSprite _sprite;
+	private bool _isMirrored;
+	private Color _color = Color.white;
+
+	/// <summary>
+	/// Tint of the body (the shop greys out a mannequin with it).
+	/// </summary>
+	public Color Color
+	{
+		get { return _color; }
+		set
+		{
+			_color = value;
+			foreach (tk2dBaseSprite sprite in GetComponentsInChildren<tk2dBaseSprite>())
+			{
+				sprite.color = value;
+			}
+		}
+	}
 
 	public BodySpriteClipId CurrentClip { get; private set; }
 
-	public float HalfHeight { get; private set; }
+	/// <summary>
+	/// Mirrored, the body faces right.
+	/// </summary>
+	public bool IsMirrored
+	{
+		get { return _isMirrored; }
+		set
+		{
+			_isMirrored = value;
+			Vector3 scale = transform.localScale;
+			transform.localScale = new Vector3(Mathf.Abs(scale.x) * (value ? -1f : 1f), scale.y, scale.z);
+		}
+	}
 
-	public bool IsMirrored { get; set; }
+	protected void Awake()
+	{
+		_sprite = GetComponent<tk2dAnimatedSprite>();
+	}
 
-	public VoiceSkinManifest Voice { get; private set; }
-
+	/// <summary>
+	/// Plays the clip, unless it is playing already.
+	/// </summary>
 	public void Play(BodySpriteClipId pClip)
 	{
-		throw new NotImplementedException("issue #4");
+		if (pClip != CurrentClip)
+		{
+			ForcePlay(pClip);
+		}
 	}
 
 	/// <summary>
@@ -46,7 +90,11 @@ public class PlayerBodySprite : MonoBehaviour
 	/// </summary>
 	public void ForcePlay(BodySpriteClipId pClip)
 	{
-		throw new NotImplementedException("issue #4");
+		CurrentClip = pClip;
+		if (_sprite != null)
+		{
+			_sprite.Play(_sprite.GetClipIdByName(pClip.ToString()), 0f);
+		}
 	}
 
 	/// <summary>
@@ -54,11 +102,17 @@ public class PlayerBodySprite : MonoBehaviour
 	/// </summary>
 	public void LoadSettingsFromProfile()
 	{
-		throw new NotImplementedException("issue #4");
+		PlayerSkinManager.MaterialSet materials = PlayerSkinManager.Instance.GetMaterialsForSettings(
+			PlayerProfileRegistry.Instance.ActiveProfile.GetCustomizationSettings());
+		if (renderer != null)
+		{
+			renderer.materials = new Material[] { materials.BaseMaterial, materials.StaticMaterial, materials.OverlayMaterial };
+		}
 	}
 
 	public void ResetPositionAndRotation()
 	{
-		throw new NotImplementedException("issue #4");
+		transform.localPosition = Vector3.zero;
+		transform.localRotation = Quaternion.identity;
 	}
 }

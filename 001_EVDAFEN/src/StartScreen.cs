@@ -30,6 +30,8 @@ public class StartScreen : MonoBehaviour
         
         yield return async;
 
+        // The game is loaded: the loading screen fades out and the menu appears (StartMenuState waits for it).
+        LoadingScreen.Instance.Hide();
         Destroy(gameObject);
     }
 }

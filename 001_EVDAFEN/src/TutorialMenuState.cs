@@ -19,6 +19,13 @@ public class TutorialMenuState : MenuState
     protected override void EnterState(object pExtraParameter)
     {
         var profile = EVDAFEN.PlayerProfileRegistry.Instance.ActiveProfile;
+
+        // Start's Play and Tutorial buttons come here with the game prepared behind the menu; the pages need the tutorial tower.
+        if (!(GameContext.TowerLayout is EVDAFEN.TutorialTowerLayout))
+        {
+            GameContext.NextGameParameters = new EVDAFEN.GameParameters(new EVDAFEN.TutorialTowerLayout(GameContext.CreateTowerLayout()));
+            GameContext.PrepareGame(GameContext.NextGameParameters);
+        }
         
         if (profile.IsFirstTimePlaying)
         {

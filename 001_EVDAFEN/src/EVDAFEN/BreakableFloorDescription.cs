@@ -14,5 +14,10 @@ namespace EVDAFEN
 		/// Width in segments.
 		/// </summary>
 		public int Width { get; private set; }
+
+		public void Decorate(Floor pFloor)
+		{
+			pFloor.gameObject.AddComponent<BreakingFloor>();
+		}
 	}
 }

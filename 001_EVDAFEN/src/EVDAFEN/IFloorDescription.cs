@@ -5,5 +5,14 @@ namespace EVDAFEN
 	/// </summary>
 	public interface IFloorDescription
 	{
+		/// <summary>
+		/// Width in segments; 0 for no floor.
+		/// </summary>
+		int Width { get; }
+
+		/// <summary>
+		/// Adds the floor behaviours this kind of floor has to a floor the level generator built.
+		/// </summary>
+		void Decorate(Floor pFloor);
 	}
 }

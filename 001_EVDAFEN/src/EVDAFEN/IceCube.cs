@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace EVDAFEN
@@ -8,16 +7,28 @@ namespace EVDAFEN
 	/// </summary>
 	public class IceCube : MonoBehaviour
 	{
+		// The ice that breaks away when the cube is opened.
+		public Transform Ice;
+		public ParticleSystem Shards;
+		public AudioClip OpenSound;
+
 		public float SpeedMod { get; set; }
 
 		public void Open(bool pSilent)
 		{
-			throw new NotImplementedException("issue #6");
+			Go.to(Ice, 0.69f * SpeedMod, new TweenConfig().scale(Vector3.zero));
+			Shards.Play();
+			if (!pSilent)
+			{
+				Audio.Play("icecube", OpenSound);
+			}
 		}
 
 		public void Reset()
 		{
-			throw new NotImplementedException("issue #6");
+			Go.killAllTweensWithTarget(Ice);
+			Ice.localScale = Vector3.one;
+			Shards.Stop();
 		}
 	}
 }

@@ -15,5 +15,14 @@ namespace EVDAFEN
 		{
 			get { return _staticInstance; }
 		}
+
+		public int Width
+		{
+			get { return 0; }
+		}
+
+		public void Decorate(Floor pFloor)
+		{
+		}
 	}
 }

@@ -25,5 +25,9 @@ namespace EVDAFEN
 		/// Horizontal position of the floor's left edge; null when the layout leaves it to the generator.
 		/// </summary>
 		public float? Position { get; private set; }
+
+		public void Decorate(Floor pFloor)
+		{
+		}
 	}
 }
