@@ -41,12 +41,7 @@ public class BuyoutStuntMenuState : MenuState
 		PriceText.WordWrap(8f);
 		PriceText.Commit();
 
-		Invoke("OnEnteredState", TweenInBistates());
-	}
-
-	public override void LeaveState()
-	{
-		Invoke("OnLeftState", TweenOutBistates());
+		base.EnterState(pExtraParameter);
 	}
 
 	void OnBuyButton()

@@ -153,6 +153,7 @@ public class MenuStateCollection : MonoBehaviour
 		_leavingState = ActiveState;
 		_enteringState = null;
 		ActiveState = null;
+		_leavingState.BroadcastMessage("LeavingMenuState", SendMessageOptions.DontRequireReceiver);
 		_leavingState.LeaveState();
 	}
 
@@ -166,6 +167,7 @@ public class MenuStateCollection : MonoBehaviour
 		if (pState != null)
 		{
 			pState.gameObject.SetActive(true);
+			pState.BroadcastMessage("EnteringMenuState", SendMessageOptions.DontRequireReceiver);
 			pState.Enter(pExtraParameter);
 		}
 	}

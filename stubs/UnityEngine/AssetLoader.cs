@@ -106,6 +106,8 @@ namespace UnityEngine
 					pValue = pType == typeof(Color) ? new Color(0f, 0f, 0f, 1f) : Activator.CreateInstance(pType);
 					Fill(pValue, pJson);
 				}
+				else if (pType == typeof(TextAsset))
+					pValue = Resources.Load(pJson.GetString(), typeof(TextAsset));
 				else if (typeof(Object).IsAssignableFrom(pType))
 					return ReadAsset(pJson, pType, out pValue);
 				else if (pType.IsAbstract || pType.IsInterface)

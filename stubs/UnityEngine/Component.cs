@@ -81,6 +81,11 @@ namespace UnityEngine
 			Owner.SendMessage(methodName);
 		}
 
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
+		{
+			Owner.BroadcastMessage(methodName, options);
+		}
+
 		public void SendMessage(string methodName, object value)
 		{
 			Owner.SendMessage(methodName, value);

@@ -196,6 +196,17 @@ namespace UnityEngine
 			Messages.SendMessage(this, methodName, value, true);
 		}
 
+		// SendMessage to this object and every active descendant.
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
+		{
+			bool received = false;
+			foreach (Component component in GetComponentsInTree())
+				if (component is Transform && component.gameObject.activeInHierarchy)
+					received |= Messages.Deliver(component.gameObject, methodName, null, false);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+
 		// An active scene object by name, or by a path of names ("a/b").
 		public static GameObject Find(string name)
 		{

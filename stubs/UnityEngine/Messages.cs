@@ -75,6 +75,13 @@ namespace UnityEngine
 		// GameObject.SendMessage: every script of an active object that has the method; an error when none has it.
 		internal static void SendMessage(GameObject pTarget, string pName, object pValue, bool pHasValue)
 		{
+			if (!Deliver(pTarget, pName, pValue, pHasValue))
+				Debug.LogError("SendMessage " + pName + " has no receiver!");
+		}
+
+		// Calls pName on every script of pTarget that has it; false when none has.
+		internal static bool Deliver(GameObject pTarget, string pName, object pValue, bool pHasValue)
+		{
 			bool received = false;
 			if (Scheduler.IsLive(pTarget))
 				foreach (Component component in pTarget.Components.ToArray())
@@ -95,8 +102,7 @@ namespace UnityEngine
 					}
 					Invoke(behaviour, method, arguments);
 				}
-			if (!received)
-				Debug.LogError("SendMessage " + pName + " has no receiver!");
+			return received;
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace EVDAFEN
 		
 		private int _today;
 		
-		public int GetCoinReward(int pConsecutiveDays)
+		private int GetCoinReward(int pConsecutiveDays)
 		{
 			return CoinRewards[Mathf.Clamp(pConsecutiveDays, 1, CoinRewards.Length) - 1];
 		}

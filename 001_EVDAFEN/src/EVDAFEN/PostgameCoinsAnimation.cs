@@ -14,6 +14,7 @@ namespace EVDAFEN
 		public event Action Completed;
 
 		private ScalarTweener _tweener = new ScalarTweener(ScalarTweener.TimescaleMode.Normal);
+		private int _shown;
 		private int _target;
 
 		/// <summary>
@@ -29,7 +30,7 @@ namespace EVDAFEN
 		public void AnimateTo(int pValue)
 		{
 			_target = pValue;
-			_tweener.Start(_target - 0f, pValue, Duration, EaseType.Linear);
+			_tweener.Start(_shown, pValue, Duration, EaseType.Linear);
 		}
 
 		/// <summary>
@@ -62,6 +63,7 @@ namespace EVDAFEN
 
 		private void SetText(int pValue)
 		{
+			_shown = pValue;
 			Text.text = TextUtility.FormatInteger(pValue);
 			Text.Commit();
 		}
