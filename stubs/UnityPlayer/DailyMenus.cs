@@ -1,6 +1,7 @@
 // Stand-in for the "Game" scene's daily reward and credits states, the cross promotion button and the notification tiers.
 using EVDAFEN;
 using UnityEngine;
+using static UnityPlayer.GameMenus;
 
 namespace UnityPlayer
 {
@@ -26,13 +27,13 @@ namespace UnityPlayer
 		// One box with a look per state; the box's button collects when the box is today's.
 		private static DailyRewardButton DayButton(Transform pParent, string pName)
 		{
-			Transform box = Child(pParent, pName);
+			Transform box = Child(pParent, pName).transform;
 			DailyRewardButton button = box.gameObject.AddComponent<DailyRewardButton>();
 			button.StateButtons = new DailyRewardButton.StateButton[3];
 			for (int i = 0; i < 3; i++)
 			{
 				DailyRewardButton.State state = (DailyRewardButton.State)i;
-				Transform container = Child(box, state.ToString());
+				Transform container = Child(box, state.ToString()).transform;
 				DailyRewardButton.StateButton look = new DailyRewardButton.StateButton();
 				look.State = state;
 				look.Container = container.gameObject;
@@ -48,25 +49,25 @@ namespace UnityPlayer
 		private static void BuildCredits(Transform pState)
 		{
 			pState.gameObject.AddComponent<CreditsMenuState>().CreditsText = Text(pState, "CreditsText");
-			Button(Child(pState, "CreditsBackButton"), pState, "OnBackButton");
+			Button(Child(pState, "CreditsBackButton").transform, pState, "OnBackButton");
 		}
 
 		// The start menu's extras: the Facebook button on top, the cross promotion below it when there is a promo.
 		private static void BuildExtras(Transform pContainer)
 		{
 			StartMenuExtrasContainer extras = pContainer.gameObject.AddComponent<StartMenuExtrasContainer>();
-			Transform facebook = Child(pContainer, "FacebookButton");
+			Transform facebook = Child(pContainer, "FacebookButton").transform;
 			Button(facebook, pContainer, "OnFacebookButton");
 			extras.FacebookButton = facebook.gameObject.AddComponent<TransformBistate>();
 			extras.FacebookButton.ManualControl = true;
 
-			Transform promo = Child(pContainer, "CrossPromotionButton");
+			Transform promo = Child(pContainer, "CrossPromotionButton").transform;
 			promo.localPosition = new Vector3(0f, -1f, 0f);
 			extras.CrossPromoButton = promo.gameObject.AddComponent<CrossPromotionButton>();
 			Button(promo, promo, "OnClick");
 			promo.gameObject.AddComponent<TransformBistate>().ManualControl = true;
 			extras.CrossPromoButton.Text = Text(promo, "PromoText");
-			extras.CrossPromoButton.ImageRenderer = Child(promo, "PromoImage").gameObject.AddComponent<MeshRenderer>();
+			extras.CrossPromoButton.ImageRenderer = Add<MeshRenderer>(promo, "PromoImage");
 		}
 
 		// Coins for coming back after a day, three days or a week, up to ten times; a reminder after the first hours.
@@ -94,21 +95,7 @@ namespace UnityPlayer
 			return tier;
 		}
 
-		// The child of that name, or null.
-		private static Transform Find(Transform pParent, string pName)
-		{
-			foreach (Transform child in pParent)
-				if (child.name == pName)
-					return child;
-			return null;
-		}
 
-		private static Transform Child(Transform pParent, string pName)
-		{
-			Transform child = new GameObject(pName).transform;
-			child.parent = pParent;
-			return child;
-		}
 
 		// A tappable button on pObject that messages pTarget.
 		private static tk2dButton Button(Transform pObject, Transform pTarget, string pMessage)
@@ -120,9 +107,5 @@ namespace UnityPlayer
 			return button;
 		}
 
-		private static tk2dTextMesh Text(Transform pParent, string pName)
-		{
-			return Child(pParent, pName).gameObject.AddComponent<tk2dTextMesh>();
-		}
 	}
 }

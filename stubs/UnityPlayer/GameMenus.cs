@@ -232,14 +232,14 @@ namespace UnityPlayer
 		}
 
 		// The sun shines through a collider.
-		private static Sun Shine(Transform pParent)
+		internal static Sun Shine(Transform pParent)
 		{
 			GameObject shine = Child(pParent, "Shine");
 			shine.AddComponent<Collider>();
 			return shine.AddComponent<Sun>();
 		}
 
-		private static T State<T>(Transform pMenus, string pName) where T : MenuState
+		internal static T State<T>(Transform pMenus, string pName) where T : MenuState
 		{
 			foreach (Transform state in pMenus)
 			{
@@ -260,7 +260,7 @@ namespace UnityPlayer
 		}
 
 		// A button that sends pMessage to its state (the parent, unless given).
-		private static tk2dButton Button(Transform pParent, string pName, string pMessage, Transform pState = null)
+		internal static tk2dButton Button(Transform pParent, string pName, string pMessage, Transform pState = null)
 		{
 			tk2dButton button = Add<tk2dButton>(pParent, pName);
 			if (pMessage != null)
@@ -271,17 +271,35 @@ namespace UnityPlayer
 			return button;
 		}
 
-		private static TransformBistate Bistate(Transform pParent, string pName)
+		internal static TransformBistate Bistate(Transform pParent, string pName)
 		{
 			return Add<TransformBistate>(pParent, pName);
 		}
 
-		private static T Add<T>(Transform pParent, string pName) where T : Component
+		internal static T Add<T>(Transform pParent, string pName) where T : Component
 		{
 			return Child(pParent, pName).AddComponent<T>();
 		}
 
-		private static GameObject Child(Transform pParent, string pName)
+		internal static tk2dTextMesh Text(Transform pParent, string pName)
+		{
+			return Add<tk2dTextMesh>(pParent, pName);
+		}
+
+		// The child of that name.
+		internal static Transform Find(Transform pParent, string pName)
+		{
+			foreach (Transform child in pParent)
+			{
+				if (child.name == pName)
+				{
+					return child;
+				}
+			}
+			throw new System.ArgumentException("No child " + pName + " under " + pParent.name);
+		}
+
+		internal static GameObject Child(Transform pParent, string pName)
 		{
 			GameObject child = new GameObject(pName);
 			child.transform.parent = pParent;

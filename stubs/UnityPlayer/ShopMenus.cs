@@ -2,6 +2,7 @@
 // clothes and coins pages and their tab buttons, a foldout list per page, and the shop item panel the lists copy.
 using EVDAFEN;
 using UnityEngine;
+using static UnityPlayer.GameMenus;
 
 namespace UnityPlayer
 {
@@ -13,8 +14,8 @@ namespace UnityPlayer
 			MyStuffMenuState myStuff = state.gameObject.AddComponent<MyStuffMenuState>();
 			ShopItemPanel panelPrefab = NewPanelPrefab(state);
 
-			TabbedContainer container = Child(state, "TabbedContainer").gameObject.AddComponent<TabbedContainer>();
-			container.TabStrip = Child(container.transform, "TabStrip").gameObject.AddComponent<TabStrip>();
+			TabbedContainer container = Add<TabbedContainer>(state, "TabbedContainer");
+			container.TabStrip = Add<TabStrip>(container.transform, "TabStrip");
 			myStuff.TabbedContainer = container;
 
 			PowerupsTabPage powerups = NewPage<PowerupsTabPage>(container, "Powerups");
@@ -24,7 +25,7 @@ namespace UnityPlayer
 			boosters.InventoryList = NewList(boosters.transform, panelPrefab);
 			ClothesTabPage clothes = NewPage<ClothesTabPage>(container, "Clothes");
 			clothes.InventoryList = NewList(clothes.transform, panelPrefab);
-			clothes.PlayerMannequin = Child(clothes.transform, "Mannequin").gameObject.AddComponent<PlayerBodySprite>();
+			clothes.PlayerMannequin = Add<PlayerBodySprite>(clothes.transform, "Mannequin");
 			CoinsTabPage coins = NewPage<CoinsTabPage>(container, "Coins");
 			coins.InventoryList = NewList(coins.transform, panelPrefab);
 
@@ -33,17 +34,17 @@ namespace UnityPlayer
 			container.TabStrip.Tabs = new TabButton[container.TabPages.Length];
 			for (int i = 0; i < container.TabPages.Length; i++)
 			{
-				container.TabStrip.Tabs[i] = Child(container.TabStrip.transform, "Tab_" + container.TabPages[i].MetricsId).gameObject.AddComponent<TabButton>();
+				container.TabStrip.Tabs[i] = Add<TabButton>(container.TabStrip.transform, "Tab_" + container.TabPages[i].MetricsId);
 			}
 
-			tk2dButton back = Child(state, "MyStuffBackButton").gameObject.AddComponent<tk2dButton>();
+			tk2dButton back = Add<tk2dButton>(state, "MyStuffBackButton");
 			back.targetObject = state.gameObject;
 			back.messageName = "OnBackButton";
 		}
 
 		private static T NewPage<T>(TabbedContainer pContainer, string pName) where T : TabPage
 		{
-			T page = Child(pContainer.transform, pName + "Page").gameObject.AddComponent<T>();
+			T page = Add<T>(pContainer.transform, pName + "Page");
 			page.TabbedContainer = pContainer;
 			page.MetricsId = pName;
 			return page;
@@ -51,7 +52,7 @@ namespace UnityPlayer
 
 		private static MyStuffFoldoutList NewList(Transform pPage, ShopItemPanel pPanelPrefab)
 		{
-			MyStuffFoldoutList list = Child(pPage, "InventoryList").gameObject.AddComponent<MyStuffFoldoutList>();
+			MyStuffFoldoutList list = Add<MyStuffFoldoutList>(pPage, "InventoryList");
 			list.PanelPrefab = pPanelPrefab;
 			return list;
 		}
@@ -59,14 +60,14 @@ namespace UnityPlayer
 		// An inactive template: the panel's tk2dButton messages it; the description shows only while open.
 		private static ShopItemPanel NewPanelPrefab(Transform pState)
 		{
-			Transform prefab = Child(pState, "PanelPrefab");
+			Transform prefab = Child(pState, "PanelPrefab").transform;
 			prefab.gameObject.SetActive(false);
 			ShopItemPanel panel = prefab.gameObject.AddComponent<ShopItemPanel>();
 			tk2dButton button = prefab.gameObject.AddComponent<tk2dButton>();
 			button.targetObject = prefab.gameObject;
 			button.messageName = "OnActionButton";
 
-			panel.Icon = Child(prefab, "Icon").gameObject.AddComponent<tk2dSprite>();
+			panel.Icon = Add<tk2dSprite>(prefab, "Icon");
 			panel.IconOverlayTextMesh = Text(panel.Icon.transform, "IconOverlay");
 			panel.CaptionText = Text(prefab, "Caption");
 			panel.SubCaptionText = Text(prefab, "SubCaption");
@@ -74,32 +75,15 @@ namespace UnityPlayer
 			panel.PriceText = Text(prefab, "Price");
 			panel.ActionText = Text(prefab, "Action");
 			panel.LockText = Text(prefab, "Lock");
-			panel.Details = Child(prefab, "Details").gameObject;
+			panel.Details = Child(prefab, "Details");
 			panel.DescriptionText = Text(panel.Details.transform, "Description");
-			panel.LockIcon = Child(prefab, "LockIcon").gameObject.AddComponent<tk2dSprite>().gameObject;
-			panel.EquipIcon = Child(prefab, "EquipIcon").gameObject.AddComponent<tk2dSprite>().gameObject;
-			panel.PointingIndicator = Child(prefab, "PointingIndicator").gameObject.AddComponent<tk2dSprite>().gameObject;
+			panel.LockIcon = Add<tk2dSprite>(prefab, "LockIcon").gameObject;
+			panel.EquipIcon = Add<tk2dSprite>(prefab, "EquipIcon").gameObject;
+			panel.PointingIndicator = Add<tk2dSprite>(prefab, "PointingIndicator").gameObject;
 			return panel;
 		}
 
-		private static Transform Find(Transform pParent, string pName)
-		{
-			foreach (Transform child in pParent)
-				if (child.name == pName)
-					return child;
-			throw new System.ArgumentException("No menu state " + pName);
-		}
 
-		private static Transform Child(Transform pParent, string pName)
-		{
-			Transform child = new GameObject(pName).transform;
-			child.parent = pParent;
-			return child;
-		}
 
-		private static tk2dTextMesh Text(Transform pParent, string pName)
-		{
-			return Child(pParent, pName).gameObject.AddComponent<tk2dTextMesh>();
-		}
 	}
 }
