@@ -1,6 +1,7 @@
 // Part of the engine stand-in: a web request that runs in the background (HttpClient, or a file for file:// URLs).
 using System;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -9,8 +10,29 @@ namespace UnityEngine
 {
 	public class WWW
 	{
-		// One client for every request; its default proxy follows HTTP_PROXY.
-		private static readonly HttpClient _client = new HttpClient();
+		// One client for every request while HTTP_PROXY stays the same; requests go through that proxy when it is set.
+		private static HttpClient _client;
+		private static string _clientProxy;
+
+		private static HttpClient Client
+		{
+			get
+			{
+				lock (typeof(WWW))
+				{
+					string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
+					if (_client == null || proxy != _clientProxy)
+					{
+						_clientProxy = proxy;
+						HttpClientHandler handler = new HttpClientHandler();
+						handler.UseProxy = !string.IsNullOrEmpty(proxy);
+						handler.Proxy = handler.UseProxy ? new WebProxy(proxy) : null;
+						_client = new HttpClient(handler);
+					}
+					return _client;
+				}
+			}
+		}
 
 		private readonly Task _task;
 		private volatile bool _done;
@@ -94,8 +116,8 @@ namespace UnityEngine
 					return;
 				}
 				using (HttpResponseMessage response = pForm == null
-					? await _client.GetAsync(pUrl)
-					: await _client.PostAsync(pUrl, new FormUrlEncodedContent(pForm.Fields)))
+					? await Client.GetAsync(pUrl)
+					: await Client.PostAsync(pUrl, new FormUrlEncodedContent(pForm.Fields)))
 				{
 					_bytes = await response.Content.ReadAsByteArrayAsync();
 					if (!response.IsSuccessStatusCode)
