@@ -11,16 +11,6 @@ namespace EVDAFEN.Tests
 	/// </summary>
 	public class DailyTests : World
 	{
-		private static PlayerProfile Profile
-		{
-			get { return PlayerProfileRegistry.Instance.ActiveProfile; }
-		}
-
-		private static MenuStateCollection Menus
-		{
-			get { return GameObject.Find("MenuStateCollection").GetComponent<MenuStateCollection>(); }
-		}
-
 		// A run of the program up to its first menu state.
 		private void Start()
 		{
@@ -44,11 +34,6 @@ namespace EVDAFEN.Tests
 		{
 			GameObject.Find(pObject).SendMessage(pMethod);
 			Host.Run(2f);
-		}
-
-		private static string ActiveState
-		{
-			get { return Menus.ActiveState != null ? Menus.ActiveState.name : null; }
 		}
 
 		private static string SpriteName(tk2dBaseSprite pSprite)

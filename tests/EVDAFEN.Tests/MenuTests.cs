@@ -8,26 +8,6 @@ namespace EVDAFEN.Tests
 	/// </summary>
 	public class MenuTests : World
 	{
-		private static PlayerProfile Profile
-		{
-			get { return PlayerProfileRegistry.Instance.ActiveProfile; }
-		}
-
-		private static MenuStateCollection Menus
-		{
-			get { return GameObject.Find("MenuStateCollection").GetComponent<MenuStateCollection>(); }
-		}
-
-		private static GameContext Context
-		{
-			get { return GameObject.Find("Game Context").GetComponent<GameContext>(); }
-		}
-
-		private static string ActiveState
-		{
-			get { return Menus.ActiveState != null ? Menus.ActiveState.name : null; }
-		}
-
 		// The program run to its start menu; pPlayedBefore: a profile that has played a round (no tutorial).
 		private static void StartProgram(bool pPlayedBefore)
 		{

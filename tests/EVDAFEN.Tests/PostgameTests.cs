@@ -9,21 +9,6 @@ namespace EVDAFEN.Tests
 	/// </summary>
 	public class PostgameTests : World
 	{
-		private static PlayerProfile Profile
-		{
-			get { return PlayerProfileRegistry.Instance.ActiveProfile; }
-		}
-
-		private static MenuStateCollection Menus
-		{
-			get { return GameObject.Find("MenuStateCollection").GetComponent<MenuStateCollection>(); }
-		}
-
-		private static string ActiveState
-		{
-			get { return Menus.ActiveState != null ? Menus.ActiveState.name : null; }
-		}
-
 		private static StuntManager Stunts
 		{
 			get

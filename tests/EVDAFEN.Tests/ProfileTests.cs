@@ -8,11 +8,6 @@ namespace EVDAFEN.Tests
 {
 	public class ProfileTests : World
 	{
-		private static PlayerProfile Profile
-		{
-			get { return PlayerProfileRegistry.Instance.ActiveProfile; }
-		}
-
 		[Fact]
 		public void TheProfileAndItsInventoriesSurviveARestart()
 		{

@@ -14,16 +14,6 @@ namespace EVDAFEN.Tests
 		private Floor _standing;
 		private bool _runningUp;
 
-		private static GameContext Context
-		{
-			get { return GameObject.Find("Game Context").GetComponent<GameContext>(); }
-		}
-
-		private static PlayerProfile Profile
-		{
-			get { return PlayerProfileRegistry.Instance.ActiveProfile; }
-		}
-
 		// The round's world alone, prepared as at the start of the program.
 		private static GameContext LoadWorld()
 		{

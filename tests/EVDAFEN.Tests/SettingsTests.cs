@@ -10,11 +10,6 @@ namespace EVDAFEN.Tests
 {
 	public class SettingsTests : World
 	{
-		private static PlayerProfile Profile
-		{
-			get { return PlayerProfileRegistry.Instance.ActiveProfile; }
-		}
-
 		// Starts as the program does, with the game's fixed settings address pointed at pProxyPort.
 		private static void StartProgramThrough(int pProxyPort)
 		{

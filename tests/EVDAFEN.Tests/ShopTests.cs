@@ -10,11 +10,6 @@ namespace EVDAFEN.Tests
 
 		private MenuStateCollection _menus;
 
-		private static PlayerProfile Profile
-		{
-			get { return PlayerProfileRegistry.Instance.ActiveProfile; }
-		}
-
 		// The program started to its menu, the player given pCoins, then "MyStuff" entered on tab pTab.
 		private void OpenShop(int pCoins, int pTab)
 		{

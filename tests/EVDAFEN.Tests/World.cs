@@ -24,6 +24,26 @@ namespace EVDAFEN.Tests
 			Restart();
 		}
 
+		protected static PlayerProfile Profile
+		{
+			get { return PlayerProfileRegistry.Instance.ActiveProfile; }
+		}
+
+		protected static MenuStateCollection Menus
+		{
+			get { return GameObject.Find("MenuStateCollection").GetComponent<MenuStateCollection>(); }
+		}
+
+		protected static string ActiveState
+		{
+			get { return Menus.ActiveState != null ? Menus.ActiveState.name : null; }
+		}
+
+		protected static GameContext Context
+		{
+			get { return GameObject.Find("Game Context").GetComponent<GameContext>(); }
+		}
+
 		protected void Restart()
 		{
 			Host.Reset(DataPath, 1);
