@@ -15,6 +15,8 @@ public class GameContext : MonoBehaviour
 	private const float RocketSpeed = 150f;
 	private const float PatternCoinVanishTime = 2f;
 	private const float CoinLogInterval = 1f;
+	// The stats screen has texts for speeds 1 to 10.
+	private const int SpeedRecordCount = 10;
 
 	public MenuStateCollection MenuStateCollection;
 	public Player Player;
@@ -106,6 +108,7 @@ public class GameContext : MonoBehaviour
 		collector.CollectedRewardToken += OnRewardTokenCollected;
 		collector.CollectedPowerup += OnPowerupCollected;
 		StuntManager.StuntCompleted += OnStuntCompleted;
+		RisingDeathLine.SpeedIncreased += OnDeathLineSpeedIncreased;
 	}
 
 	public bool CanPlayerSee(float pX, float pY)
@@ -474,8 +477,11 @@ public class GameContext : MonoBehaviour
 			return;
 		}
 		int level = pFloor.OriginalLevel;
+		PlayerStats stats = PlayerProfileRegistry.Instance.ActiveProfile.Stats;
+		stats.HighestFall = Mathf.Max(stats.HighestFall, _lastLandedLevel - level);
 		UpdateJumpStreak(level - _lastLandedLevel);
 		_lastLandedLevel = level;
+		UpdateSpeedRecord();
 		if (level > HighestFloorLevelThisRound)
 		{
 			ScoreThisRound += (level - HighestFloorLevelThisRound) * PointsPerFloor * ScoreMultiplier;
@@ -484,13 +490,14 @@ public class GameContext : MonoBehaviour
 		}
 	}
 
-	// Jumps in a row of the same number of floors (1 to 4) count for the streak records.
+	// Jumps in a row of the same number of floors (1, 2, 3, or 4 and more) count for the streak records.
 	private void UpdateJumpStreak(int pFloors)
 	{
-		_streakLength = pFloors == _streakFloors ? _streakLength + 1 : 1;
-		_streakFloors = pFloors;
+		int floors = Mathf.Min(pFloors, 4);
+		_streakLength = floors == _streakFloors ? _streakLength + 1 : 1;
+		_streakFloors = floors;
 		PlayerStats stats = PlayerProfileRegistry.Instance.ActiveProfile.Stats;
-		switch (pFloors)
+		switch (floors)
 		{
 			case 1:
 				stats.LongestJumpStreakSingle = Mathf.Max(stats.LongestJumpStreakSingle, _streakLength);
@@ -504,6 +511,25 @@ public class GameContext : MonoBehaviour
 			case 4:
 				stats.LongestJumpStreakQuadruple = Mathf.Max(stats.LongestJumpStreakQuadruple, _streakLength);
 				break;
+		}
+	}
+
+	// The floor last landed on counts for the record of the death line's current speed (1 before any speed-up).
+	private void UpdateSpeedRecord()
+	{
+		int speed = RisingDeathLine.SpeedIncreases + 1;
+		PlayerStats stats = PlayerProfileRegistry.Instance.ActiveProfile.Stats;
+		if (speed <= SpeedRecordCount && _lastLandedLevel > stats.GetHighestFloorOnSpeedupRecord(speed))
+		{
+			stats.SetHighestFloorOnSpeedupRecord(speed, _lastLandedLevel);
+		}
+	}
+
+	private void OnDeathLineSpeedIncreased()
+	{
+		if (_hasStarted && !IsGameOver)
+		{
+			UpdateSpeedRecord();
 		}
 	}
 

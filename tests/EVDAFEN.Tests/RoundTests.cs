@@ -198,6 +198,45 @@ namespace EVDAFEN.Tests
 		}
 
 		[Fact]
+		public void JumpStreaksFallsAndPowerupsGoToTheStats()
+		{
+			Profile.UpgradeInventory.SetLevel(Upgrades.Magnet, 1);
+			GameContext context = StartRound();
+			PlayerMovement movement = context.Player.Movement;
+			movement.IsJumpFrozen = true;
+
+			// From the start floor: 3 floors, three single jumps, two double jumps, then a fall of 4 floors.
+			foreach (int level in new[] { 3, 4, 5, 6, 8, 10, 6 })
+			{
+				Floor floor = FloorAt(context, level);
+				Floor landedOn = null;
+				Action<Floor> onLanded = pFloor => landedOn = pFloor;
+				movement.LandedOnFloor += onLanded;
+				movement.Position = new Vector2((floor.Left + floor.Right) / 2f, floor.Height + 0.3f);
+				movement.Velocity = new Vector2(0f, -1f);
+				RunUntil(() => landedOn != null, 1f);
+				movement.LandedOnFloor -= onLanded;
+				Assert.Same(floor, landedOn);
+			}
+			SpawnPickup(context, Upgrades.Magnet);
+			Host.Run(0.1f);
+			context.PrepareGame(new GameParameters(context.CreateTowerLayout()));
+			context.StartGame();
+			Restart();
+
+			PlayerStats stats = Profile.Stats;
+			Assert.Equal(3, stats.LongestJumpStreakSingle);
+			Assert.Equal(2, stats.LongestJumpStreakDouble);
+			Assert.Equal(1, stats.LongestJumpStreakTriple);
+			Assert.Equal(4, stats.HighestFall);
+			Assert.Equal(10, stats.GetHighestFloorOnSpeedupRecord(1));
+			Assert.Equal(0, stats.GetHighestFloorOnSpeedupRecord(2));
+			Assert.Equal(1, stats.PowerupsPickedUp);
+			Assert.Equal(1, stats.PowerupsPickedUpSingleGame);
+			Assert.Equal(2, stats.SessionsStarted);
+		}
+
+		[Fact]
 		public void ACoinIsCollected()
 		{
 			GameContext context = StartRound();

@@ -55,6 +55,22 @@ namespace EVDAFEN
 			return _highestFloorsOnSpeedup[pSpeedupIndex - 1];
 		}
 
+		/// <summary>
+		/// Sets the record for the given speedup (counted from 1); lower speedups without one read as 0.
+		/// </summary>
+		public void SetHighestFloorOnSpeedupRecord(int pSpeedupIndex, int pFloor)
+		{
+			if (pSpeedupIndex < 1)
+			{
+				throw new System.ArgumentOutOfRangeException("pSpeedupIndex");
+			}
+			while (_highestFloorsOnSpeedup.Count < pSpeedupIndex)
+			{
+				_highestFloorsOnSpeedup.Add(0);
+			}
+			_highestFloorsOnSpeedup[pSpeedupIndex - 1] = pFloor;
+		}
+
 		public JValue Serialize()
 		{
 			JValue data = JValue.EmptyObject;
