@@ -1,14 +1,10 @@
 // Part of the engine stand-in: a texture whose pixels are held as colours; image bytes are kept, not decoded.
 using System;
-using System.IO;
-using System.IO.Compression;
 
 namespace UnityEngine
 {
 	public class Texture2D : Texture
 	{
-		private static uint[] _crcTable;
-
 		private Color[] _pixels;
 		// The image bytes last loaded, until pixels are set.
 		private byte[] _data;
@@ -97,86 +93,15 @@ namespace UnityEngine
 			return true;
 		}
 
-		// The loaded bytes, or the pixels encoded as an RGBA PNG.
+		// The image bytes last loaded (pixels set in code are not encoded: nothing is drawn here).
 		public byte[] EncodeToPNG()
 		{
-			if (_data != null)
-				return (byte[])_data.Clone();
-			Color[] pixels = Pixels;
-			MemoryStream raw = new MemoryStream();
-			using (ZLibStream zlib = new ZLibStream(raw, CompressionLevel.Optimal, true))
-			{
-				// PNG rows run top to bottom; the engine's rows run bottom to top.
-				for (int y = height - 1; y >= 0; y--)
-				{
-					zlib.WriteByte(0);
-					for (int x = 0; x < width; x++)
-					{
-						Color c = pixels[y * width + x];
-						zlib.Write(new[] { ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a) });
-					}
-				}
-			}
-			MemoryStream png = new MemoryStream();
-			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
-			byte[] header = new byte[13];
-			WriteBigEndian(header, 0, width);
-			WriteBigEndian(header, 4, height);
-			header[8] = 8;
-			header[9] = 6;
-			WriteChunk(png, "IHDR", header);
-			WriteChunk(png, "IDAT", raw.ToArray());
-			WriteChunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-
-		private static byte ToByte(float pValue)
-		{
-			return (byte)Math.Clamp(Math.Round(pValue * 255f), 0, 255);
+			return _data != null ? (byte[])_data.Clone() : new byte[0];
 		}
 
 		private static int ReadBigEndian(byte[] pData, int pOffset)
 		{
 			return (pData[pOffset] << 24) | (pData[pOffset + 1] << 16) | (pData[pOffset + 2] << 8) | pData[pOffset + 3];
-		}
-
-		private static void WriteBigEndian(byte[] pData, int pOffset, int pValue)
-		{
-			pData[pOffset] = (byte)(pValue >> 24);
-			pData[pOffset + 1] = (byte)(pValue >> 16);
-			pData[pOffset + 2] = (byte)(pValue >> 8);
-			pData[pOffset + 3] = (byte)pValue;
-		}
-
-		private static void WriteChunk(Stream pStream, string pType, byte[] pData)
-		{
-			byte[] chunk = new byte[pData.Length + 12];
-			WriteBigEndian(chunk, 0, pData.Length);
-			for (int i = 0; i < 4; i++)
-				chunk[4 + i] = (byte)pType[i];
-			Array.Copy(pData, 0, chunk, 8, pData.Length);
-			WriteBigEndian(chunk, 8 + pData.Length, (int)Crc32(chunk, 4, pData.Length + 4));
-			pStream.Write(chunk);
-		}
-
-		private static uint Crc32(byte[] pData, int pOffset, int pCount)
-		{
-			if (_crcTable == null)
-			{
-				uint[] table = new uint[256];
-				for (uint n = 0; n < 256; n++)
-				{
-					uint c = n;
-					for (int k = 0; k < 8; k++)
-						c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-					table[n] = c;
-				}
-				_crcTable = table;
-			}
-			uint crc = 0xFFFFFFFFu;
-			for (int i = pOffset; i < pOffset + pCount; i++)
-				crc = _crcTable[(crc ^ pData[i]) & 0xFF] ^ (crc >> 8);
-			return crc ^ 0xFFFFFFFFu;
 		}
 	}
 }

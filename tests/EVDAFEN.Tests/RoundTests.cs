@@ -46,6 +46,24 @@ namespace EVDAFEN.Tests
 			return context;
 		}
 
+		// Drops the player onto each floor level in turn and waits until it lands there.
+		private static void LandOn(GameContext pContext, params int[] pLevels)
+		{
+			PlayerMovement movement = pContext.Player.Movement;
+			foreach (int level in pLevels)
+			{
+				Floor floor = FloorAt(pContext, level);
+				Floor landedOn = null;
+				Action<Floor> onLanded = pFloor => landedOn = pFloor;
+				movement.LandedOnFloor += onLanded;
+				movement.Position = new Vector2((floor.Left + floor.Right) / 2f, floor.Height + 0.3f);
+				movement.Velocity = new Vector2(0f, -1f);
+				RunUntil(() => landedOn != null, 1f);
+				movement.LandedOnFloor -= onLanded;
+				Assert.Same(floor, landedOn);
+			}
+		}
+
 		private static Floor FloorAt(GameContext pContext, int pLevel)
 		{
 			foreach (Floor floor in pContext.LevelGenerator.Floors)
@@ -171,24 +189,12 @@ namespace EVDAFEN.Tests
 		public void AComboOverSeveralFloorsCounts()
 		{
 			GameContext context = StartRound();
-			PlayerMovement movement = context.Player.Movement;
 			int raisedMultiplier = 0;
 			context.ComboMultiplierIncreased += pMultiplier => raisedMultiplier = pMultiplier;
-			movement.IsJumpFrozen = true;
+			context.Player.Movement.IsJumpFrozen = true;
 
 			// Jumps of 3, 2 and 2 floors make a combo of 7 floors; the 1-floor jump after them ends it.
-			foreach (int level in new[] { 3, 5, 7, 8 })
-			{
-				Floor floor = FloorAt(context, level);
-				Floor landedOn = null;
-				Action<Floor> onLanded = pFloor => landedOn = pFloor;
-				movement.LandedOnFloor += onLanded;
-				movement.Position = new Vector2((floor.Left + floor.Right) / 2f, floor.Height + 0.3f);
-				movement.Velocity = new Vector2(0f, -1f);
-				RunUntil(() => landedOn != null, 1f);
-				movement.LandedOnFloor -= onLanded;
-				Assert.Same(floor, landedOn);
-			}
+			LandOn(context, 3, 5, 7, 8);
 
 			Assert.Equal(2, context.ScoreMultiplier);
 			Assert.Equal(2, raisedMultiplier);
@@ -202,22 +208,10 @@ namespace EVDAFEN.Tests
 		{
 			Profile.UpgradeInventory.SetLevel(Upgrades.Magnet, 1);
 			GameContext context = StartRound();
-			PlayerMovement movement = context.Player.Movement;
-			movement.IsJumpFrozen = true;
+			context.Player.Movement.IsJumpFrozen = true;
 
 			// From the start floor: 3 floors, three single jumps, two double jumps, then a fall of 4 floors.
-			foreach (int level in new[] { 3, 4, 5, 6, 8, 10, 6 })
-			{
-				Floor floor = FloorAt(context, level);
-				Floor landedOn = null;
-				Action<Floor> onLanded = pFloor => landedOn = pFloor;
-				movement.LandedOnFloor += onLanded;
-				movement.Position = new Vector2((floor.Left + floor.Right) / 2f, floor.Height + 0.3f);
-				movement.Velocity = new Vector2(0f, -1f);
-				RunUntil(() => landedOn != null, 1f);
-				movement.LandedOnFloor -= onLanded;
-				Assert.Same(floor, landedOn);
-			}
+			LandOn(context, 3, 4, 5, 6, 8, 10, 6);
 			SpawnPickup(context, Upgrades.Magnet);
 			Host.Run(0.1f);
 			context.PrepareGame(new GameParameters(context.CreateTowerLayout()));

@@ -1,6 +1,6 @@
 /*
  * Keeps the game's achievements in a dictionary keyed by id, restores and saves their progress
- * through qualeVex.Storage, and leaves reporting and the dialog to subclasses. The constructor
+ * through uFuga.Storage, and leaves reporting and the dialog to subclasses. The constructor
  * parses the definitions text, loads saved progress over it, hooks pause and quit so that progress
  * gets saved, then calls Init. Game code changes progress through Set or AddTo, which flag fresh
  * completions, and GetRecentlyCompletedAchievements hands each flag out once. Every Save ends with
