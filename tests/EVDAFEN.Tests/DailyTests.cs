@@ -132,14 +132,18 @@ namespace EVDAFEN.Tests
 		public void TheChosenLanguageIsThePrimaryOneAfterARestart()
 		{
 			Start();
+			Profile.GiveCoins(1234);
 			Press("Start", "OnSettingsButton");
 			Press("Settings", "OnLanguageButton_DE");
 
 			Restart();
 			Start();
 			Assert.Equal("de", LanguageManager.Instance.PrimaryLanguageId);
-			// no German file here: the texts fall back to English
-			Assert.Equal("Collect", LanguageManager.Instance.GetText("dr_collect"));
+			// the start menu and the texts write numbers the German way, and the shop's texts are German
+			Assert.Equal("1.234", ((StartMenuState)Menus.ActiveState).TextCoins.text);
+			Assert.Equal("25.000 Münzen", LanguageManager.Instance.GetText("ms_coinpack_subcaption", 25000));
+			Press("Start", "OnMyStuffButton");
+			Assert.Equal("Freischalten", GameObject.Find("Panel_Münzmagnet").GetComponent<ShopItemPanel>().ActionText.text);
 		}
 
 		[Fact]

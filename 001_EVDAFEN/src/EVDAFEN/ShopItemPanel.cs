@@ -213,7 +213,7 @@ namespace EVDAFEN
 			SetText(CaptionText, _caption);
 			SetText(SubCaptionText, _subCaption);
 			SetText(LevelText, _maxLevel > 0 ? _level + "/" + _maxLevel : null);
-			SetText(PriceText, _isCostVisible ? _cost.ToString("N0") : null);
+			SetText(PriceText, _isCostVisible ? _cost.FormatInteger() : null);
 			SetText(ActionText, _isActionButtonVisible && _isActionButtonEnabled ? _actionButtonText : null);
 			SetText(LockText, _isLockVisible ? _lockDescription : null);
 			SetText(DescriptionText, _description);

@@ -41,7 +41,9 @@ namespace EVDAFEN
 			}
 			else if (pValue is float)
 			{
-				value = ((float)pValue).ToString("0.0", CultureInfo.InvariantCulture);
+				NumberFormatInfo format = (NumberFormatInfo)NumberFormatInfo.InvariantInfo.Clone();
+				format.NumberDecimalSeparator = LanguageManager.Instance.GetText("num_decimal_delimiter");
+				value = ((float)pValue).ToString("0.0", format);
 			}
 			else
 			{

@@ -74,6 +74,15 @@ namespace EVDAFEN
 			// primary list.
 			_wordLists.TryGetValue(FallbackLanguageId, out _fallbackWords);
 
+			SetupCulture();
+		}
+
+		/// <summary>
+		/// Number formatting from the current language lists; SetPrimaryLanguage builds it again, so the
+		/// separators follow the chosen language.
+		/// </summary>
+		private void SetupCulture()
+		{
 			// Culture setup. We'll use localized separators and default everything else.
 			_culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
 			// Separators come from the language text; if a key is in neither list, GetText's
@@ -237,6 +246,11 @@ namespace EVDAFEN
 			
 			// Cache the primary wordlist
 			_wordLists.TryGetValue(_primaryLanguageId, out _primaryWords);
+
+			if (null != _culture)
+			{
+				SetupCulture();
+			}
 		}
 
 		/// <summary>
