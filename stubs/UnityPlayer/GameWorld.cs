@@ -41,6 +41,8 @@ namespace UnityPlayer
 			GameObject multiplier = new GameObject("Score Multiplier");
 			multiplier.AddComponent<tk2dTextMesh>();
 			multiplier.AddComponent<ScoreMultiplierText>().MultiplierSounds = new AudioClip[3];
+			GameObject stuntNotification = new GameObject("Stunt Notification");
+			stuntNotification.AddComponent<StuntNotification>().StuntText = stuntNotification.AddComponent<tk2dTextMesh>();
 		}
 
 		private static void BuildPlayer()

@@ -145,7 +145,8 @@ namespace UnityPlayer
 			return null;
 		}
 
-		// The active menu state and popup, each with the texts it shows.
+		// The active menu state and popup, each with the texts and button sprites it shows, and the round while the
+		// game world is on screen.
 		private static void Show()
 		{
 			if (EVDAFEN.LoadingScreen.Instance.IsVisible)
@@ -157,10 +158,12 @@ namespace UnityPlayer
 				Console.WriteLine("State: none");
 				return;
 			}
-			ShowTexts("State: " + (collection.ActiveState != null ? collection.ActiveState.name : "none"),
-				collection.ActiveState != null ? collection.ActiveState.gameObject : null);
+			string state = collection.ActiveState != null ? collection.ActiveState.name : "none";
+			ShowTexts("State: " + state, collection.ActiveState != null ? collection.ActiveState.gameObject : null);
 			if (collection.ActivePopup != null)
 				ShowTexts("Popup: " + collection.ActivePopup.name, collection.ActivePopup.gameObject);
+			if (state == "Game" || state == "Tutorial" || state == "Screenshot")
+				ShowRound(GameObject.Find("Game Context").GetComponent<GameContext>());
 		}
 
 		private static void ShowTexts(string pHeading, GameObject pRoot)
@@ -168,9 +171,73 @@ namespace UnityPlayer
 			Console.WriteLine(pHeading);
 			if (pRoot == null)
 				return;
+			ShowTexts(pRoot);
+			foreach (tk2dButton button in pRoot.GetComponentsInChildren<tk2dButton>())
+			{
+				string sprites = "";
+				foreach (tk2dBaseSprite sprite in button.GetComponentsInChildren<tk2dBaseSprite>())
+				{
+					string name = SpriteName(sprite, sprite.gameObject != button.gameObject);
+					if (name != null)
+						sprites += " " + name;
+				}
+				if (sprites.Length > 0)
+					Console.WriteLine("  " + button.name + ":" + sprites);
+			}
+		}
+
+		private static void ShowTexts(GameObject pRoot)
+		{
 			foreach (tk2dTextMesh mesh in pRoot.GetComponentsInChildren<tk2dTextMesh>())
-				if (!string.IsNullOrEmpty(mesh.text) && (mesh.renderer == null || mesh.renderer.enabled))
+				if (!string.IsNullOrEmpty(mesh.text) && (mesh.renderer == null || mesh.renderer.enabled) && !IsScaledAway(mesh.transform))
 					Console.WriteLine("  " + mesh.name + ": " + mesh.text.Replace("\r", "").Replace('\n', ' '));
+		}
+
+		// The name of the sprite shown where the code chose one by name; else a part's own name (a button's part).
+		private static string SpriteName(tk2dBaseSprite pSprite, bool pIsPart)
+		{
+			if (pSprite.renderer != null && !pSprite.renderer.enabled)
+				return null;
+			if (pSprite.collection != null && pSprite.collection.spriteNames != null && pSprite.spriteId >= 0
+				&& pSprite.spriteId < pSprite.collection.spriteNames.Length)
+				return pSprite.collection.spriteNames[pSprite.spriteId];
+			return pIsPart ? pSprite.name : null;
+		}
+
+		private static bool IsScaledAway(Transform pTransform)
+		{
+			for (; pTransform != null; pTransform = pTransform.parent)
+				if (pTransform.localScale.x == 0f)
+					return true;
+			return false;
+		}
+
+		// The round as the camera shows it: the game's texts, the climber, the death line, the floors and pickups in view.
+		private static void ShowRound(GameContext pContext)
+		{
+			foreach (string name in new string[] { "Score", "Score Multiplier", "Countdown", "Stunt Notification" })
+			{
+				GameObject texts = GameObject.Find(name);
+				if (texts != null)
+					ShowTexts(texts);
+			}
+			PlayerMovement climber = pContext.Player.Movement;
+			Console.WriteLine(string.Format("  Climber: {0:0.0} {1:0.0} {2}", climber.Position.x, climber.Position.y,
+				climber.IsOnFloor ? "on a floor" : "in the air"));
+			Console.WriteLine(string.Format("  Death line: {0:0.0}", pContext.RisingDeathLine.Height));
+			float cameraX = pContext.TrackingCamera.transform.position.x;
+			foreach (Floor floor in pContext.LevelGenerator.Floors)
+			{
+				if (floor == null || !pContext.CanPlayerSee(Mathf.Clamp(cameraX, floor.Left, floor.Right), floor.Height))
+					continue;
+				string line = string.Format("  Floor {0}: {1:0.0}..{2:0.0} at {3:0.0}", floor.OriginalLevel, floor.Left, floor.Right, floor.Height);
+				foreach (SpecialFloorBehavior behaviour in floor.GetComponents<SpecialFloorBehavior>())
+					line += " " + behaviour.GetType().Name;
+				Console.WriteLine(line);
+			}
+			foreach (Pickup pickup in pContext.PickupGenerator.Pickups)
+				if (pickup != null && !pickup.HasBeenTaken && pContext.CanPlayerSee(pickup.Position.x, pickup.Position.y))
+					Console.WriteLine(string.Format("  {0}: {1:0.0} {2:0.0}", pickup.name.Replace("(Clone)", ""), pickup.Position.x, pickup.Position.y));
 		}
 	}
 }

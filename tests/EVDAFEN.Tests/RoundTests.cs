@@ -166,6 +166,20 @@ namespace EVDAFEN.Tests
 		}
 
 		[Fact]
+		public void AStuntCompletedInTheRoundIsAnnouncedByName()
+		{
+			GameContext context = StartRound();
+			Assert.Equal("reach_floor_10", context.StuntManager.ActiveStunts.Single().Id);
+			// a stunt completed before: the stunt tutorial has been shown
+			Profile.StuntsProgress.CompleteStunt("look_at_credits", false);
+			context.Player.Movement.IsJumpFrozen = true;
+
+			LandOn(context, 3, 4, 5, 6, 7, 8, 9, 10);
+			Host.Step(Frame);
+			Assert.Equal("REACH FLOOR 10", GameObject.Find("Stunt Notification").GetComponent<StuntNotification>().StuntText.text);
+		}
+
+		[Fact]
 		public void ThePlayerRunsByTiltOrTouch()
 		{
 			GameContext context = StartRound();

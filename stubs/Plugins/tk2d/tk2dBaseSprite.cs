@@ -6,7 +6,8 @@ using UnityEngine;
 public class tk2dBaseSprite : MonoBehaviour
 {
 	public tk2dSpriteCollectionData collection;
-	public int spriteId;
+	// No art is named here: -1 until the code chooses a sprite by name.
+	public int spriteId = -1;
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
 
