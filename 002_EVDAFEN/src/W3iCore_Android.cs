@@ -1,8 +1,8 @@
 /*
  * Wraps the Android offer wall plugin in static methods, so any game script can open walls,
  * banners and interstitials, report actions and move earned currency without holding a reference.
- * A static constructor runs once, before the first use of any member, and caches the Unity player
- * class, the current activity and the plugin instance. Each method then forwards a named Java call
+ * A static constructor runs once, before the first use of any member, and on Android caches the
+ * Unity player class, the current activity and the plugin instance. Each method then forwards a named Java call
  * to that instance, nearly always passing the activity, and does nothing off Android. Results that
  * take time reach the game through the handler component's string callbacks. The exception is
  * transferBalanceAndReturn, which blocks and fills the shared balance list itself.
@@ -51,20 +51,20 @@ public class W3iCore_Android : MonoBehaviour
 		 * below for the location of your plugin. For this to work, you gotta name it sommething else other then "com.w3i.offerwall.W3iPublisherUnity" and also change
 		 * the location of the getInstance()
 		 */
-		publisherPlug = new AndroidJavaClass("com.w3i.offerwall.W3iPublisherUnity");
-		jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		// The activity comes from the static currentActivity field of the Unity player class, and
-		// most plugin calls below receive it as their context.
-		currentAct = jc.GetStatic<AndroidJavaObject>("currentActivity");
-
 		if ( Application.platform == RuntimePlatform.Android )
 		{		
+			publisherPlug = new AndroidJavaClass("com.w3i.offerwall.W3iPublisherUnity");
+			jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			// The activity comes from the static currentActivity field of the Unity player class, and
+			// most plugin calls below receive it as their context.
+			currentAct = jc.GetStatic<AndroidJavaObject>("currentActivity");
+
 			//Used for console messages
 			Debug.Log( "W3iCore - Created" );
 			Debug.Log( "W3i - currentActivity: " + currentAct.ToString() );
 			
-			// The plugin instance is fetched only on Android and stays null elsewhere, which is
-			// why every method below checks the platform before using it.
+			// The Java classes, the activity and the plugin instance are fetched only on Android and
+			// stay null elsewhere, which is why every method below checks the platform before using them.
 			instance = publisherPlug.CallStatic<AndroidJavaObject>("getInstance");
 		}
 	}
@@ -132,7 +132,11 @@ public class W3iCore_Android : MonoBehaviour
 			//By using transferBalancesAndReturn you are waiting on the code to run server side. This may freeze the appliation for too long if the server decides
 			//to take a while. The reason I defined this was to show that it does exist, however, we would rather broadcast a inform and catch it with the
 			//custom plugin
-			W3iBalance = instance.Call<List<AndroidJavaObject>>("transferBalancesAndReturn", currentAct, show);
+			// The bridge returns a Java list only as a plain object, so its items are read one by one.
+			AndroidJavaObject javaList = instance.Call<AndroidJavaObject>("transferBalancesAndReturn", currentAct, show);
+			W3iBalance = new List<AndroidJavaObject>();
+			for( int i = 0; javaList != null && i < javaList.Call<int>("size"); i++ )
+				W3iBalance.Add( javaList.Call<AndroidJavaObject>("get", i) );
 			
 			//For every object in the list we have to convert it to our type for easier manipulation
 			foreach( AndroidJavaObject each in W3iBalance )

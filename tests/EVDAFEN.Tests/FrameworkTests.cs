@@ -51,6 +51,16 @@ namespace EVDAFEN.Tests
 			Restart();
 			Assert.Equal(7, new PersistentStorage("test", true).GetInt("coins"));
 		}
+
+		[Fact]
+		public void AValueSavedWithoutASumIsDropped()
+		{
+			PlayerPrefs.SetString("_fps_allkeys_test", "coins%");
+			PlayerPrefs.SetString("fps_test_coins", "99999");
+
+			Restart();
+			Assert.False(new PersistentStorage("test", true).Has("coins"));
+		}
 	}
 
 	public class LanguageManagerTests : World
@@ -77,6 +87,32 @@ namespace EVDAFEN.Tests
 				Assert.Equal("de", LanguageManager.Instance.PrimaryLanguageId);
 				Assert.Equal("1.234.567 Münzen", LanguageManager.Instance.GetText("coins", 1234567));
 				Assert.Equal("OK", LanguageManager.Instance.GetText("ufgenericbtnok"));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("LANG", lang);
+			}
+		}
+
+		[Fact]
+		public void FindsKeysWrittenWithUppercaseLetters()
+		{
+			string resources = Path.Combine(DataPath, "Resources");
+			Directory.CreateDirectory(Path.Combine(resources, "Languages"));
+			File.WriteAllText(Path.Combine(resources, "Languages", "en.txt"), "Title_Text=Hello\n");
+			Host.ResourcesPath = resources;
+			Assert.Equal("Hello", LanguageManager.Instance.GetText("Title_Text"));
+		}
+
+		[Fact]
+		public void AddsTextWhenTheDeviceLanguageHasNoFile()
+		{
+			string lang = Environment.GetEnvironmentVariable("LANG");
+			Environment.SetEnvironmentVariable("LANG", "nl_NL.UTF-8");
+			try
+			{
+				LanguageManager.Instance.AddText("greeting", "Hallo");
+				Assert.Equal("Hallo", LanguageManager.Instance.GetText("greeting"));
 			}
 			finally
 			{
@@ -115,6 +151,16 @@ namespace EVDAFEN.Tests
 			Assert.Equal(0.25f, AchievementManager.Instance.Get("coins_1000").Progress);
 			Assert.Equal(1f, AchievementManager.Instance.Get("first_round").Progress);
 			Assert.Equal("Coin Collector", AchievementManager.Instance.Get("coins_1000").Name);
+		}
+
+		[Fact]
+		public void FractionalProgressSurvivesARestart()
+		{
+			AchievementManager.Instance.AddTo("coins_1000", 2.5f);
+			AchievementManager.Instance.Save();
+
+			Restart();
+			Assert.Equal(2.5f, AchievementManager.Instance.Get("coins_1000").current);
 		}
 	}
 

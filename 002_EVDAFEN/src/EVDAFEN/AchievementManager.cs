@@ -92,7 +92,7 @@ namespace EVDAFEN
 						//stored as "max%current"
 						string[] vals = pair.Value.Split('%');
 						achievement.max = int.Parse(vals[0]);
-						achievement.current = int.Parse(vals[1]);
+						achievement.current = float.Parse(vals[1]);
 						achievement.Report();
 					}
 				}

@@ -40,8 +40,8 @@ namespace EVDAFEN
 		private string _primaryLanguageId;
 		private string _platform = null;
 		/// <summary>
-		/// Null when no file exists for the primary language; lookups then go straight to
-		/// _fallbackWords.
+		/// Null when no file exists for the primary language and AddText has not made one; lookups
+		/// then go straight to _fallbackWords.
 		/// </summary>
 		private Dictionary<string, string> _primaryWords;
 		private Dictionary<string, string> _fallbackWords;	// Cache for fast access
@@ -172,7 +172,7 @@ namespace EVDAFEN
 				case SystemLanguage.Danish: return "da";
 				case SystemLanguage.Dutch: return "nl";
 				case SystemLanguage.English: return "en";
-				case SystemLanguage.Estonian: return "ee";
+				case SystemLanguage.Estonian: return "et";
 				case SystemLanguage.Faroese: return "fo";
 				case SystemLanguage.Finnish: return "fi";
 				case SystemLanguage.French: return "fr";
@@ -236,11 +236,11 @@ namespace EVDAFEN
 			// Stored even when no file exists, so PrimaryLanguageId may name a language whose
 			// lookups all fall through to English.
 			_primaryLanguageId = pLanguageId;
+			_hasFileForPrimaryLanguage = _wordLists.ContainsKey(_primaryLanguageId);
 
-			if (!_wordLists.ContainsKey(_primaryLanguageId))
+			if (!_hasFileForPrimaryLanguage)
 			{
-				// Only attempted for ids not yet loaded; HasFileForPrimaryLanguage is therefore
-				// updated only when a load is tried here.
+				// Only attempted for ids not yet loaded, whose lists all came from a file.
 				_hasFileForPrimaryLanguage = TryLoadLanguage(_primaryLanguageId);
 			}
 			
@@ -260,9 +260,9 @@ namespace EVDAFEN
 		/// first check "ipad_foo" before checking "foo".</param>
 		public void SetPlatform(string pPlatform)
 		{
-			// Null or empty turns the prefix check off. The prefix is concatenated as given, not
-			// lowercased, and is only checked against the primary list.
-			_platform = pPlatform;
+			// Null or empty turns the prefix check off. The prefix is lowercased, as the stored keys
+			// are, and is only checked against the primary list.
+			_platform = null == pPlatform ? null : pPlatform.ToLower();
 		}
 
 		/// <summary>
@@ -292,8 +292,12 @@ namespace EVDAFEN
 		/// </param>
 		public void AddText(string pName, string pText)
 		{
-			// Requires a loaded primary list, since _primaryWords is null when the primary
-			// language had no file. The key is lowercased so TryGetText can find it.
+			// _primaryWords is null when the primary language had no file; such a list lasts
+			// until the primary language changes. The key is lowercased so TryGetText can find it.
+			if (null == _primaryWords)
+			{
+				_primaryWords = new Dictionary<string, string>();
+			}
 			_primaryWords[pName.ToLower()] = pText;
 		}
 		
@@ -314,8 +318,8 @@ namespace EVDAFEN
 		/// </param>
 		public bool TryGetText(string pName, out string pOutText, params object[] pParameters)
 		{
-			// Lookups are lowercased but file keys are stored as written, so only lowercase file
-			// keys are reachable: GetText("ufGenericBtnOK") looks up "ufgenericbtnok".
+			// Lookups are lowercased, as file keys are when stored: GetText("ufGenericBtnOK") looks
+			// up "ufgenericbtnok".
 			string key = pName.ToLower();
 
 			// With platform "ipad_" and name "Foo", the key becomes "ipad_foo" only if the primary
@@ -461,13 +465,13 @@ namespace EVDAFEN
 		}
 
 		/// <summary>
-		/// Splits on '\n' only, so a file saved with "\r\n" endings keeps a trailing '\r' on each
-		/// value; keys and values are not trimmed, so "ok = Yes" stores the key "ok ".
+		/// Splits on '\n' and '\r', so files saved with "\r\n" endings read the same; keys and values
+		/// are not trimmed, so "ok = Yes" stores the key "ok ".
 		/// </summary>
 		private void LoadIntoWordlist(TextAsset pTextAsset, Dictionary<string, string> pWordList)
 		{
 			string foundText = pTextAsset.text;
-			string[] textLines = foundText.Split('\n');
+			string[] textLines = foundText.Split('\n', '\r');
 			
 			// Parse each line
 			foreach (string aLine in textLines) 
@@ -499,7 +503,7 @@ namespace EVDAFEN
 						// with another, we could wind up having to guess too much about their input to fix the problem.
 						val = val.Replace("\\n", "\n").Replace("\\t", "\t");
 
-						key = wordArray[0];
+						key = wordArray[0].ToLower();
 						// Later lines and later files replace earlier values for the same key.
 						pWordList[key] = val;
 					}

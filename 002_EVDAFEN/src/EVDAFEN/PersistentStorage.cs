@@ -281,7 +281,8 @@ namespace EVDAFEN
 							// either format verify.
 							calculatedLegacyHash = FUBARLegacyHexString(HashUtility.MD5SumBytes(valueToCreateHash));
 						} else {
-							sum = string.Empty;
+							// No sum was stored, so neither check below can pass.
+							sum = null;
 							calculatedLegacyHash = string.Empty;
 							calculatedHash = string.Empty;
 							savedValue = val;
