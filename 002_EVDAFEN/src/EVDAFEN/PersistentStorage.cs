@@ -70,7 +70,7 @@ namespace EVDAFEN
 		private string secretKey = "YOUR_SECRET_KEY";
 		public PersistentStorage(string pStorageKey, bool pKeepBetweenSessions)
 		{
-			if (secretKey == "secret")
+			if (secretKey == "YOUR_SECRET_KEY")
 			{
 				Debug.LogWarning("Please change the secret key for the persistent storage system (see PersistentStorage.cs)!");
 			}

@@ -101,6 +101,7 @@ namespace EVDAFEN
 			EtceteraAndroidManager.alertButtonClickedEvent += OnAlertButtonClicked;
 			EtceteraAndroidManager.promptFinishedWithTextEvent += OnSinglePromptEntered;
 			EtceteraAndroidManager.twoFieldPromptFinishedWithTextEvent += OnDoublePromptEntered;
+			EtceteraAndroidManager.promptCancelledEvent += OnPromptCancelled;
 		}
 
 		#region Handlers

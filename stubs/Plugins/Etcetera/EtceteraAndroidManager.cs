@@ -7,6 +7,7 @@ public class EtceteraAndroidManager : MonoBehaviour
 	public static event Action<string> alertButtonClickedEvent;
 	public static event Action<string> promptFinishedWithTextEvent;
 	public static event Action<string, string> twoFieldPromptFinishedWithTextEvent;
+	public static event Action promptCancelledEvent;
 
 	/// <summary>
 	/// Reports the text of the alert button that was pressed.
@@ -32,6 +33,14 @@ public class EtceteraAndroidManager : MonoBehaviour
 		if (twoFieldPromptFinishedWithTextEvent != null)
 		{
 			twoFieldPromptFinishedWithTextEvent(pTextOne, pTextTwo);
+		}
+	}
+
+	public static void RaisePromptCancelled()
+	{
+		if (promptCancelledEvent != null)
+		{
+			promptCancelledEvent();
 		}
 	}
 }
