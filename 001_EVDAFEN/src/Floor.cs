@@ -267,8 +267,8 @@ public sealed class Floor : MonoBehaviour
         for (int i = 0; i < _segments.Count; i++) {
             var segAndDetails = _segments[i];
             var seg = segAndDetails.Segment;
-            if (seg == null) { // segment may be pruned by level of detail. Just use the segment base size
-                x += _gameContext.TowerLayout.SegmentBaseWidth;
+            if (seg == null) { // segment may be pruned by level of detail. Just skip over its width
+                x += segAndDetails.Width * _gameContext.TowerLayout.SegmentBaseWidth;
                 continue;
             }
             seg.transform.localScale = new Vector3(pMirrored ? -1 : 1, 1, 1);

@@ -111,6 +111,7 @@ public class PickupGenerator : MonoBehaviour, IPickupProvider
 
         this._generateCoinsOnNextFloor = this._towerLayout.StartFloor + 10;
 
+        this.GameContext.Player.Movement.Jumped -= this.OnPlayerJumped;
         if (!(pLayout is EmptyTowerLayout))
         {
             this.GameContext.Player.Movement.Jumped += this.OnPlayerJumped;
@@ -210,7 +211,7 @@ public class PickupGenerator : MonoBehaviour, IPickupProvider
         {
             Pickup next = this._activeNonrecyclables.First.Value;
             this._activeNonrecyclables.RemoveFirst();
-            if (next.IsPowerup)
+            if (next.IsPowerup && next.Vanished != null && Array.IndexOf(next.Vanished.GetInvocationList(), (Action<Pickup>)this.ActivePickupVanished) >= 0)
                 this.ActivePickupVanished(next);
             Destroy(next.gameObject);
         }

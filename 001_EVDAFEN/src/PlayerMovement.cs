@@ -558,7 +558,7 @@ public class PlayerMovement : MonoBehaviour
         }
         this.Position = new Vector2((pFloor.Left + pFloor.Right) / 2f, pFloor.Height);
         this._standingOnFloor = pFloor;
-        this._lastFloorLevel = this.GameContext.TowerLayout.GetFloorLevelAtHeight(pFloor.Height);
+        this._lastFloorLevel = this.GameContext.TowerLayout.GetFloorLevelAtHeight(pFloor.OriginalHeight);
         this._comboFloorCounter = 0;
         this._comboJumps = 0;
         this._sprite.Play(PlayerBodySprite.BodySpriteClipId.Idle);

@@ -352,6 +352,42 @@ namespace EVDAFEN.Tests
 		}
 
 		[Fact]
+		public void FloorsAboveLevel750AreUpToSixSegmentsWide()
+		{
+			GameContext context = LoadWorld();
+			ITowerLayout layout = context.CreateTowerLayout();
+			layout.StartFloor = 750;
+			context.PrepareGame(new GameParameters(layout));
+			List<float> widths = context.LevelGenerator.Floors.Select(pFloor => pFloor.Width).ToList();
+			context.LevelGenerator.FloorCreated += pFloor => widths.Add(pFloor.Width);
+			context.Player.Movement.IsMovementFrozen = true;
+			for (float height = 0f; height < layout.GetHeightAtFloorLevel(790, false); height += 40f)
+			{
+				context.Player.Movement.Position = new Vector2(0f, height);
+				Host.Step(Frame);
+			}
+
+			// The milestone floors are full width; the others narrow from 6 segments at level 750 to 3 at 1000.
+			Assert.Contains(widths, pWidth => pWidth > 3f && pWidth < 20f);
+		}
+
+		[Fact]
+		public void ASkinWithOneHalfBackgroundGivesBackgrounds()
+		{
+			TowerSkinManifest baseSkin = BrandingManifest<IcyTowerBranding>.Instance.BaseTowerSkin;
+			TowerSkinManifest skin = ScriptableObject.CreateInstance<TowerSkinManifest>();
+			skin.Floors = baseSkin.Floors;
+			skin.Backgrounds = new TowerSkinManifest.BackgroundEntry[0];
+			skin.BackgroundsHalf = new[] { new TowerSkinManifest.BackgroundEntry { Prefab = baseSkin.Backgrounds[0].Prefab, Weight = 1f } };
+			TowerPieceGenerator generator = new TowerPieceGenerator(skin);
+
+			for (int i = 0; i < 5; i++)
+			{
+				Assert.NotNull(generator.GenerateBackground());
+			}
+		}
+
+		[Fact]
 		public void TheDeathLineRisesAfterTheCountdownAndSpeedsUp()
 		{
 			GameContext context = LoadWorld();

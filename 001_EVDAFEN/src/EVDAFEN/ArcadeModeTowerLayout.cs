@@ -184,7 +184,7 @@ namespace EVDAFEN
 			else if (floorLevel < 1000)
 			{
 				num2 = 3;
-				num3 = Mathf.RoundToInt(Mathf.Lerp(6f, 3f, (float)(floorLevel - 500) / 250f));
+				num3 = Mathf.RoundToInt(Mathf.Lerp(6f, 3f, (float)(floorLevel - 750) / 250f));
 			}
 			else if (floorLevel < 1500)
 			{
@@ -238,7 +238,7 @@ namespace EVDAFEN
 				int pHeight;
 				if (gimmickSpawnData != NormalSpawnDefinition)
 				{
-					float num = (float)(pLevel - gimmickSpawnData.BeginAtFloor) / (float)(gimmickSpawnData.MaxSectionLengthAtFloor - gimmickSpawnData.BeginAtFloor);
+					float num = Mathf.Clamp01((float)(pLevel - gimmickSpawnData.BeginAtFloor) / (float)(gimmickSpawnData.MaxSectionLengthAtFloor - gimmickSpawnData.BeginAtFloor));
 					int num2 = (int)((float)gimmickSpawnData.MinSectionLength + num * (float)(gimmickSpawnData.MaxSectionLength - gimmickSpawnData.MinSectionLength));
 					pHeight = UnityEngine.Random.Range(gimmickSpawnData.MinSectionLength, num2);
 				}

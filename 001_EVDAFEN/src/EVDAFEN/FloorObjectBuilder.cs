@@ -68,7 +68,7 @@ namespace EVDAFEN
 			{
 				throw new InvalidOperationException("Begin has not been called");
 			}
-			int num = (int)(UnityEngine.Random.value * (float)pChoices.Length);
+			int num = UnityEngine.Random.Range(0, pChoices.Length);
 			Add((Transform)UnityEngine.Object.Instantiate(pChoices[num]), pSegmentWidth);
 		}
 

@@ -69,13 +69,15 @@ namespace EVDAFEN {
 
         public BackgroundPiece GenerateBackground() {
             _timeUntilFullBackgroundAvailable--;
-            if (_availableHalfPieces.Count > 0) {
+            if (_availableHalfPieces.Count > 1) {
                 if (_timeUntilFullBackgroundAvailable > 0 || UnityEngine.Random.value <= 0.8f) {
                     return GenerateTwoPieceBackground();
                 }
             }
 
             _timeUntilFullBackgroundAvailable = 2;
+            ResetAvailableHalfPieces();
+            _halfPiecesPendingReinsert.Clear();
             var backgroundPiece = GenerateBackgroundFromList(_allBackgrounds);
             if (backgroundPiece != null) {
                 backgroundPiece.Type = BackgroundPiece.BackgroundType.Normal;

@@ -68,7 +68,7 @@ namespace EVDAFEN
         {
             get
             {
-                return this._loader.HasError || this._loader.Manifest == null;
+                return this._loader.HasError || (this.IsReady && this._loader.Manifest == null);
             }
         }
 
