@@ -64,6 +64,7 @@ public class ActiveStuntsMenuState : MenuState
 	
 	private void OnDisable()
 	{
+		BackButton.GetComponent<tk2dButton>().ButtonUpEvent -= OnBackButton;
 	}
 	
 	private void OnBackButton(tk2dButton source)

@@ -34,7 +34,7 @@ public class CollectAllCoinsStunt : Stunt
         // we've made it above the goal floor
         if (pFloor.Height >= _heightOfFloor)
         {
-            if (pFloor.Height > _heightOfFloor + 40f)
+            if (pFloor.Height > _heightOfFloor + 40f && _gameContext.PickupGenerator.HasUntakenCoinsBetween(0f, _heightOfFloor))
             {
                 // it's impossible to ever reach that coin now, deactivate
                 Debug.LogWarning("Stunt deactivated! Too high up to ever complete this stunt");

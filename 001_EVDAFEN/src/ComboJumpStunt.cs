@@ -12,6 +12,8 @@ public class ComboJumpStunt : Stunt
     
     protected override void OnGameStarted()
     {
+        _lastLevel = 0;
+        _streakLength = 0;
         _gameContext.Player.Movement.LandedOnFloor += OnLandedOnFloor;
     }
     

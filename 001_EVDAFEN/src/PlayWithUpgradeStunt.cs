@@ -23,6 +23,11 @@ public class PlayWithUpgradeStunt : Stunt {
 		if(IsCompleted)
 			return;
 		
+		foreach(NeededUpgrade needed in NeededUpgrades)
+		{
+			needed.HasPickedUp = false;
+		}
+		
 		if(RequirePickup && CheckUpgradeLevels())
 		{
 			_gameContext.Player.PickupCollector.CollectedPowerup += OnCollectedPickup;

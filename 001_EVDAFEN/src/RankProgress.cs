@@ -39,7 +39,8 @@ public class RankProgress : MonoBehaviour
     private GameObject _meterOverlay;
     private float _wantedOverlayAlpha;
     private float _meterWidth;
-    private Dictionary<ParticleSystem.Particle, Vector3[]> _particleSpawnpoints;
+    // By particle slot: spawn point, target, and in x the age of the particle last seen there
+    private Dictionary<int, Vector3[]> _particleSpawnpoints;
     protected List<Transform> _notches;
 
     #endregion
@@ -91,7 +92,7 @@ public class RankProgress : MonoBehaviour
         _progress[To] = GetProgressFromPoints(StuntPoints, pLevel);
 
         StarParticles.Play(true);
-        _particleSpawnpoints = new Dictionary<ParticleSystem.Particle, Vector3[]>();
+        _particleSpawnpoints = new Dictionary<int, Vector3[]>();
     }
 
     private void Update()
@@ -303,12 +304,15 @@ public class RankProgress : MonoBehaviour
 
         for (int i = 0; i < particles.Length; i++)
         {
-            if (!_particleSpawnpoints.ContainsKey(particles[i]))
+            // A particle keeps its slot while it lives; a younger one there is a new particle
+            float age = particles[i].startLifetime - particles[i].lifetime;
+            if (!_particleSpawnpoints.ContainsKey(i) || age < _particleSpawnpoints[i][2].x)
             {
-                _particleSpawnpoints.Add(particles[i], new Vector3[] { particles[i].position, GetParticleTarget() });
+                _particleSpawnpoints[i] = new Vector3[] { particles[i].position, GetParticleTarget(), Vector3.zero };
             }
+            _particleSpawnpoints[i][2].x = age;
             float offset = 1 - (particles[i].lifetime / particles[i].startLifetime);
-            particles[i].position = Vector3.Lerp(_particleSpawnpoints[particles[i]][0], _particleSpawnpoints[particles[i]][1], offset / 10);
+            particles[i].position = Vector3.Lerp(_particleSpawnpoints[i][0], _particleSpawnpoints[i][1], offset / 10);
         }
 
         StarParticles.SetParticles(particles, particles.Length);

@@ -17,6 +17,7 @@ public class ReachFloorBeforeCollapseStunt : Stunt
 	
 	protected override void OnGameStarted ()
 	{	
+		_increasesSeen = 0;
 		_gameContext.Player.Movement.LandedOnFloor += OnLanded;
 		_gameContext.RisingDeathLine.SpeedIncreased += OnSpeedIncreased;
 	}

@@ -274,7 +274,6 @@ public class RewardTokenCashinMenuState : MenuState
 						ScriptableDatabase<CollectibleDatabase>.Instance.GetAvailableCollectibleCount())
 					{
 						IcyTowerMetrics.LogEvent("AllTrophies", IcyTowerMetrics.StandardParams.TotalGamesPlayed | IcyTowerMetrics.StandardParams.Rank | IcyTowerMetrics.StandardParams.ConnectedToFacebook | IcyTowerMetrics.StandardParams.TotalStuntsCompleted);
-						IcyTowerMetrics.LogEvent("AllTrophies");
 					}
 				}
 				

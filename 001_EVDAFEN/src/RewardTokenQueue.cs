@@ -71,6 +71,16 @@ public class RewardTokenQueue : MonoBehaviour
 
     private Transform GenerateNewToken()
     {
+        if (_hiddenTokens.Count > 0)
+        {
+            // Reuse a hidden token, shrunk to nothing as a new one
+            Transform hiddenToken = _hiddenTokens[0];
+            _hiddenTokens.RemoveAt(0);
+            Go.killAllTweensWithTarget(hiddenToken);
+            hiddenToken.localScale = Vector3.zero;
+            return hiddenToken;
+        }
+
         Transform newToken = (Transform) Instantiate(TokenPrefab);
         newToken.parent = transform;
         newToken.localPosition = Vector3.zero;

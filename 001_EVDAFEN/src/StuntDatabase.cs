@@ -14,7 +14,7 @@ public class StuntDatabase : ScriptableDatabase<StuntDatabase> {
         var extra = BrandingManifest<IcyTowerBranding>.Instance.ExtraStunts;
         if ( extra == null )
         {
-            AllStunts = Stunts;
+            AllStunts = System.Array.FindAll(Stunts, pStunt => pStunt != null);
             return;
         }
 

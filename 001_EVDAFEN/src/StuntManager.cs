@@ -110,6 +110,11 @@ public class StuntManager : MonoBehaviour
     
     public void Reload()
     {
+        foreach (var stunt in _activeStunts)
+        {
+            stunt.Completed -= OnStuntCompleted;
+            Destroy(stunt.gameObject);
+        }
         _activeStunts.Clear();
         LoadActiveStuntsFromProfile();
     }

@@ -80,6 +80,7 @@ public class StuntNotification : MonoBehaviour
 
         if (!GameContext.StuntManager.HasShownTutorial)
         {
+            DoQueue();
             return;
         }
 

@@ -94,6 +94,15 @@ namespace EVDAFEN.Tests
 		}
 
 		[Fact]
+		public void ReloadingTheStuntsLeavesOneObjectForEachActiveStunt()
+		{
+			Start();
+			Stunts.Reload();
+			Host.Run(0.1f);
+			Assert.Equal(Stunts.ActiveStunts.Count(), Stunts.GetComponentsInChildren<Stunt>().Length);
+		}
+
+		[Fact]
 		public void ACompletedStuntsPointsLevelTheRankAndPayTheReward()
 		{
 			Start();

@@ -180,6 +180,37 @@ namespace EVDAFEN.Tests
 		}
 
 		[Fact]
+		public void AStuntCountsTheDeathLineSpeedUpsOfEachRoundAnew()
+		{
+			GameContext context = StartRound();
+			ReachFloorBeforeCollapseStunt stunt = new GameObject("Stunt").AddComponent<ReachFloorBeforeCollapseStunt>();
+			stunt.FloorToReach = 8;
+			stunt.CollapseIndex = 2;
+			// started as the stunt manager starts its stunts
+			stunt.StartGame(context);
+			context.GameStarting += () => stunt.StartGame(context);
+			int increases = 0;
+			context.RisingDeathLine.SpeedIncreased += () => increases++;
+			bool go = false;
+			context.StartCountdownFinished += () => go = true;
+
+			// Round one ends after the first speed-up; in round two the stunt is still on after its first one.
+			StandOn(context, 7);
+			RunUntil(() => increases == 1, Profile.GameplaySettings.CollapseTime + 1f);
+			context.Player.Movement.Position = new Vector2(0f, context.RisingDeathLine.Height - 1f);
+			RunUntil(() => context.IsGameOver, 1f);
+			Host.Run(5f);
+			context.StartGame();
+			RunUntil(() => go, 5f);
+			StandOn(context, 7);
+			RunUntil(() => increases == 2, Profile.GameplaySettings.CollapseTime + 1f);
+			LandOn(context, 8);
+
+			Assert.Equal(2, increases);
+			Assert.True(stunt.IsCompleted);
+		}
+
+		[Fact]
 		public void ThePlayerRunsByTiltOrTouch()
 		{
 			GameContext context = StartRound();
