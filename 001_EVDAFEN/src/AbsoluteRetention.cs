@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using EVDAFEN;
 
 public static class AbsoluteRetention
@@ -7,6 +8,7 @@ public static class AbsoluteRetention
     private const string storage_installdate = "ar.install_date";
     private const string storage_installversion = "ar.install_version";
     private const string storage_lastreportedday = "ar.last_reported_day";
+    private const string installdate_format = "yyyy-MM-dd";
 
     public static bool TryMeasure()
     {
@@ -53,10 +55,15 @@ public static class AbsoluteRetention
         {
             if (!EVDAFEN.uFuga.Storage.persistent.Has(storage_installdate))
             {
-                EVDAFEN.uFuga.Storage.persistent.Set(storage_installdate, DateTime.Now.ToShortDateString(), true);
+                EVDAFEN.uFuga.Storage.persistent.Set(storage_installdate, DateTime.Now.ToString(installdate_format, CultureInfo.InvariantCulture), true);
                 EVDAFEN.uFuga.Storage.persistent.Save();
             }
-            return DateTime.Parse(EVDAFEN.uFuga.Storage.persistent.GetString(storage_installdate));
+            string stored = EVDAFEN.uFuga.Storage.persistent.GetString(storage_installdate);
+            DateTime installDate;
+            // dates stored before the fixed format are in the device's short date format
+            if (!DateTime.TryParseExact(stored, installdate_format, CultureInfo.InvariantCulture, DateTimeStyles.None, out installDate))
+                installDate = DateTime.Parse(stored);
+            return installDate;
         }
     }
 

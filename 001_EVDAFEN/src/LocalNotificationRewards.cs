@@ -135,8 +135,8 @@ public class LocalNotificationRewards : MonoBehaviour
 			return false; // disabled tier
 		}
 		
-		if (PlayerProfileRegistry.Instance.ActiveProfile.LocalNotificationRewardsCashed > MaxLifetimeRewards)
-			return false; // maximum lifetime rewards exceeded
+		if (PlayerProfileRegistry.Instance.ActiveProfile.LocalNotificationRewardsCashed >= MaxLifetimeRewards)
+			return false; // maximum lifetime rewards reached
 		
 		return true;
 	}

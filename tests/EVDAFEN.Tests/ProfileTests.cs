@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using EVDAFEN.JSON;
 using UnityEngine;
 using Xunit;
@@ -104,6 +105,30 @@ namespace EVDAFEN.Tests
 			Assert.Equal(0, Profile.CoinBalance);
 			Assert.False(Profile.ClothingInventory.HasHat(store.HatAnd100k.HatId));
 			Assert.False(Profile.OwnsPermanentDoubleCoinUnlock);
+		}
+
+		[Fact]
+		public void ABalanceAboveHalfAMillionCoinsIsReportedInTheMillionBucket()
+		{
+			Assert.Equal(1000000, IcyTowerMetrics.TotalCoinsSegment(600000));
+			Assert.Equal(100000, IcyTowerMetrics.PurchaseSegment(60000));
+		}
+
+		[Fact]
+		public void TheInstallDateStillReadsAfterTheRegionalFormatChanges()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			try
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("en-US");
+				Assert.True(AbsoluteRetention.TryMeasure());
+				CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+				Assert.False(AbsoluteRetention.TryMeasure());
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }

@@ -71,6 +71,28 @@ namespace EVDAFEN.Tests
 			}
 		}
 
+		[Fact]
+		public void APreloadWhoseSettingsRequestFailsStillCallsBack()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
+			Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + port);
+			bool loaded = false;
+			try
+			{
+				LiveSettingsManager.Instance.Preload(() => loaded = true);
+				Host.Run(3f);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("HTTP_PROXY", proxy);
+			}
+			Assert.True(loaded);
+		}
+
 		private static void AnswerOnce(TcpListener pListener, string pBody)
 		{
 			using (TcpClient client = pListener.AcceptTcpClient())

@@ -43,5 +43,19 @@ namespace EVDAFEN.Tests
 			Restart();
 			Assert.Equal("DailyReward", StartProgram());
 		}
+
+		[Fact]
+		public void ALoadingScreenHiddenRightAfterShowingStaysHidden()
+		{
+			UnityPlayer.Levels.RegisterAll();
+			int shown = 0;
+			LoadingScreen.Instance.BecameVisible += () => shown++;
+			LoadingScreen.Instance.Show();
+			LoadingScreen.Instance.Hide();
+			Host.Run(2f);
+
+			Assert.Equal(0, shown);
+			Assert.Null(GameObject.Find("LoadingScreenContent"));
+		}
 	}
 }

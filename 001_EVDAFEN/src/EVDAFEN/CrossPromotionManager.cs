@@ -1,11 +1,11 @@
 /*
  * Keeps an in-memory list of promotions, fills it from a JSON array that comes from persistent
- * storage or a URL, and picks one entry at random with chances proportional to weight. Every JSON
+ * storage or a URL, and picks one started entry at random with chances proportional to weight. Every JSON
  * load replaces the whole list, drops entries whose end time has passed, and writes the remaining
  * list back to storage. Each entry's picture is read from a per-id PNG in the temporary cache
  * folder if that file is under three days old; otherwise it is downloaded, written there, and the
- * entry joins the list only when the download finishes. The lazily created single instance loads
- * the stored list on first access.
+ * entry joins the list, and is stored, only when the download finishes. The lazily created single
+ * instance loads the stored list on first access.
  */
 using System;
 using System.Collections.Generic;
@@ -156,8 +156,8 @@ namespace EVDAFEN
 				}
 			}
 			
-			// Entries still waiting on an image download join the list later, after this expiry
-			// pass and this save.
+			// Entries still waiting on an image download join the list later, with their own
+			// expiry pass and save.
 			RemoveExpiredPromos();
 			SavePromosToCache();
 		}
@@ -189,6 +189,8 @@ namespace EVDAFEN
 							pPromo.Image = pWWW.texture;
 							SaveCachedImage(pPromo);
 							AddPromo(pPromo);
+							RemoveExpiredPromos();
+							SavePromosToCache();
 						}
 						else
 						{
@@ -223,9 +225,11 @@ namespace EVDAFEN
 		// retrieves a random promo from among the active promos. returns null if there are no promos
 		public Promo GetRandomPromo()
 		{
+			DateTime now = DateTime.Now;
 			float totalWeight = 0f;
 			foreach (Promo promo in _activePromos)
-				totalWeight += promo.Weight;
+				if (promo.StartTime <= now)
+					totalWeight += promo.Weight;
 			
 			// Example: weights 1 and 3 give a total of 4. A draw of 2.0 becomes 1.0 after the
 			// first entry and -2.0 after the second, so the second is returned. With an empty list
@@ -234,6 +238,9 @@ namespace EVDAFEN
 			
 			foreach (Promo promo in _activePromos)
 			{
+				// promos whose start time has not come yet stay in the pool but are not picked
+				if (promo.StartTime > now)
+					continue;
 				value -= promo.Weight;
 				if (value <= 0)
 				  return promo;

@@ -329,7 +329,7 @@ namespace EVDAFEN
             else if (num <= 500000)
                 return Mathf.RoundToInt(num / 100000) * 100000;
             else
-                return Mathf.RoundToInt(num / 1000000) * 1000000;
+                return Mathf.RoundToInt(num / 1000000f) * 1000000;
         }
 
         public static int SpecialSegment(int num)
@@ -393,7 +393,7 @@ namespace EVDAFEN
             else if (num <= 50000)
                 return Mathf.RoundToInt(num / 10000) * 10000;
             else
-                return Mathf.RoundToInt(num / 100000) * 100000;
+                return Mathf.RoundToInt(num / 100000f) * 100000;
         }
 
         public static int Segment(int startingFrom, int segmentsize, int num)

@@ -203,6 +203,7 @@ namespace EVDAFEN
 			if (!string.IsNullOrEmpty(www.error))
 			{
 				Debug.LogWarning("LiveSettings error: " + www.error);
+				CallLoadedCallback();
 				yield break;
 			}
 			
@@ -214,6 +215,7 @@ namespace EVDAFEN
 					if (parts.Length != 2)
 					{
 						Debug.LogError("LiveSettings: Unexpected file format - missing separator");
+						CallLoadedCallback();
 						yield break;
 					}
 					
@@ -226,6 +228,7 @@ namespace EVDAFEN
 					if (hashString != signature)
 					{
 						Debug.LogError("LiveSettings: Signature check failed");
+						CallLoadedCallback();
 						yield break;
 					}
 					
@@ -261,6 +264,11 @@ namespace EVDAFEN
 				Debug.LogWarning("LiveSettings: Did not get a useful response from http://settings.example/game2/android-callhome.php");
 			}
 			
+			CallLoadedCallback();
+		}
+		
+		private void CallLoadedCallback()
+		{
 			if (_loadedCallback != null)
 			{
 				_loadedCallback();

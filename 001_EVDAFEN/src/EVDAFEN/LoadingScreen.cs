@@ -68,6 +68,12 @@ namespace EVDAFEN
                 return;
             }
 
+            // Hide came before the delay ran out: the content that just loaded fades out again.
+            if ( !_isShowing ) {
+                HideGameObjects();
+                return;
+            }
+
             _rootObject.BecameVisible += OnFadeIn;
             _rootObject.FadeIn();
         }

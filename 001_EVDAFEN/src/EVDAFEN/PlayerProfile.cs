@@ -343,17 +343,17 @@ namespace EVDAFEN
 		}
 		
 		public void RoundCompleted (int _topFloorThisRound, int _scoreThisRound, int _topComboThisRound, int _coinsCollectedThisRound) {
+			bool achievedPersonalBest = false;
+			if(AlltimeHighestFloor < _topFloorThisRound) achievedPersonalBest = true;
+			if(AlltimeHighestScore < _scoreThisRound) achievedPersonalBest = true;
+			if(AlltimeHighestCombos < _topComboThisRound) achievedPersonalBest = true;
+			if(AlltimeHighestCoins < _coinsCollectedThisRound) achievedPersonalBest = true;
+
 			_alltimeHighestFloor = Mathf.Max (_alltimeHighestFloor, _topFloorThisRound);
 			_alltimeHighestScore = Mathf.Max (_alltimeHighestScore, _scoreThisRound);
 			_alltimeHighestCombos = Mathf.Max (_alltimeHighestCombos, _topComboThisRound);
 			_alltimeHighestCoins = Mathf.Max (_alltimeHighestCoins, _coinsCollectedThisRound);
 			_alltimeTimesPlayed++;
-			
-			bool achievedPersonalBest = false;
-			if(AlltimeHighestFloor == _topFloorThisRound) achievedPersonalBest = true;
-			if(AlltimeHighestScore == _scoreThisRound) achievedPersonalBest = true;
-			if(AlltimeHighestCombos == _topComboThisRound) achievedPersonalBest = true;
-			if(AlltimeHighestCoins == _coinsCollectedThisRound) achievedPersonalBest = true;
 
 			if(achievedPersonalBest) {
 				TimesPlayedWithoutAchievingPersonalBest = 0;
