@@ -120,9 +120,9 @@ public class BoosterSelectButton : MonoBehaviour
 
             if (_selectedState)
             {
-                if (OverrideActivationSound == null)
+                if (OverrideActivationSound != null)
                 {
-                    _tkButton.buttonPressedSound = null;
+                    _tkButton.buttonPressedSound = OverrideActivationSound;
                 }
 
                 if (GameParameters != null)

@@ -20,9 +20,17 @@ public class ClothesTabPage : TabPage
         LoadingIndicator.gameObject.SetActive (false);
         RebuildMannequin (false);
 
-        LiveSettingsManager.Instance.SettingsUpdated += delegate {
-            _needsRebuild = true;
-        };
+        LiveSettingsManager.Instance.SettingsUpdated += OnSettingsUpdated;
+    }
+
+    protected void OnDestroy ()
+    {
+        LiveSettingsManager.Instance.SettingsUpdated -= OnSettingsUpdated;
+    }
+
+    private void OnSettingsUpdated ()
+    {
+        _needsRebuild = true;
     }
 
     private void RebuildList ()
@@ -66,6 +74,10 @@ public class ClothesTabPage : TabPage
 
         foreach (ClothesDatabase.ClothingColorData d in sorted)
         {
+            if (!d.AvailableInShop)
+            {
+                continue;
+            }
             var panel = InventoryList.AddSubCaptionedItem (d.IconId, language.GetText (d.NameStringId), string.Empty, language.GetText (d.DescriptionStringId));
             panel.SetIcon (ColorizedSpriteCollection, d.IconId);
             panel.Extra = d;

@@ -80,6 +80,10 @@ public class PostgameMenuState : MenuState {
 		uFuga.onApplicationPause += OnPause;
 	}
 
+	void OnDestroy() {
+		uFuga.onApplicationPause -= OnPause;
+	}
+
 	void OnPause(bool pOnPause) {
 		if (!pOnPause && MenuStateCollection.ActiveState == this) {
 			uFuga.Instance.DelayToNextFrame(() => {
@@ -462,12 +466,12 @@ public class PostgameMenuState : MenuState {
 
 			AdManager.Instance.ShowAdEveryXTimes(settings.Interstitials_PlayAgain.First, settings.Interstitials_PlayAgain.Interval, "PostGame_PlayAgain", AdManager.AdType.Interstitial, 0, () => {
 				MenuStateCollection.SwitchToState("BoosterSelect", null);
-				Audio.Play("playagain", ButtonSound);
+				Audio.Play("playagain", PlayAgainSound);
 			});
 		}
 		else {
 			MenuStateCollection.SwitchToState("BoosterSelect", null);
-			Audio.Play("playagain", ButtonSound);
+			Audio.Play("playagain", PlayAgainSound);
 		}
 	}
 

@@ -9,6 +9,9 @@ public class TabbedContainer : MonoBehaviour
 
     public TabPage[] TabPages;
 
+    // The page last switched to; the strip's index has already moved on when a tab press reaches us.
+    private int _activePageIndex;
+
     void Start()
     {
         TabStrip.ActiveTabIndexChanged += OnActiveTabIndexChanged;
@@ -52,8 +55,15 @@ public class TabbedContainer : MonoBehaviour
 
     public void SwitchToPage(int pPageIndex)
     {
-        TabPages[TabStrip.ActiveTabIndex].OnSwitchedFrom();
+        // Setting the strip's index below calls back here for the page already being switched to.
+        if (pPageIndex == _activePageIndex)
+        {
+            return;
+        }
 
+        TabPages[_activePageIndex].OnSwitchedFrom();
+
+        _activePageIndex = pPageIndex;
         TabStrip.ActiveTabIndex = pPageIndex;
         UpdateVisiblePage();
 

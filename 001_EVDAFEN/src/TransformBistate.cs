@@ -278,9 +278,9 @@ public class TransformBistate : MonoBehaviour
 
         if (pState.SoundEffect != null)
         {
-            if (pState.TransitionDelay > 0.0f)
+            if (pDelay > 0.0f)
             {
-                StartCoroutine(DelayedSoundEffect(pState.TransitionDelay, pState.SoundEffect));
+                StartCoroutine(DelayedSoundEffect(pDelay, pState.SoundEffect));
             }
             else
             {

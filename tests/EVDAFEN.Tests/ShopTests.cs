@@ -108,6 +108,29 @@ namespace EVDAFEN.Tests
 		}
 
 		[Fact]
+		public void ClothesNotInTheShopAreNotListed()
+		{
+			ScriptableDatabase<ClothesDatabase>.Instance.AllShirts[1].AvailableInShop = false;
+			OpenShop(0, ClothesTab);
+
+			Assert.NotNull(GameObject.Find("Panel_Red shirt"));
+			Assert.Null(GameObject.Find("Panel_Blue shirt"));
+		}
+
+		[Fact]
+		public void TheTabLeftFoldsItsOpenPanel()
+		{
+			OpenShop(0, ClothesTab);
+			ShopItemPanel blue = GameObject.Find("Panel_Blue shirt").GetComponent<ShopItemPanel>();
+			blue.Open();
+			Assert.True(blue.Details.activeSelf);
+
+			GameObject.Find("Tab_Boosters").SendMessage("Press");
+			Host.Run(0.5f);
+			Assert.False(blue.Details.activeSelf);
+		}
+
+		[Fact]
 		public void PowerupLevelsAreBoughtInTurnAndSaved()
 		{
 			OpenShop(1500, PowerupsTab);

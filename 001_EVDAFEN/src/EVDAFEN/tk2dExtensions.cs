@@ -61,7 +61,8 @@ namespace EVDAFEN
 		{
 			if(pMaximumWidth > 0f)
 			{
-				float	stringWidth = GetStringLength(pTargetMesh);
+				// Measured at scale 1: the ratio below is set as the absolute scale.
+				float	stringWidth = GetStringLength(pTargetMesh.font, pTargetMesh.Spacing, pTargetMesh.text);
 				// This tk2d quirk is so absolutely ridiculous that I sort of feel
 				// obliged to document it. The font you specify in Unity is cut up
 				// into segments - during my tests the result were segments that were
