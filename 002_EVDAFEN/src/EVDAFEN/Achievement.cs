@@ -71,7 +71,7 @@ namespace EVDAFEN
 		public float Progress
 		{
 			// For example, current 3 and max 10 give 0.3, and current 15 gives 1 after clamping.
-			get { return Mathf.Clamp01(current / (float)max); }
+			get { return Mathf.Clamp01(current / max); }
 		}
 
 		public string Name
