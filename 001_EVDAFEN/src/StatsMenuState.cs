@@ -93,12 +93,12 @@ public class StatsMenuState : MenuState
 		
 		for(int i=1;;++i)
 		{
-			int num = stats.GetHighestFloorOnSpeedupRecord(i);
-			if(num == 0)
+			int highestFloor = stats.GetHighestFloorOnSpeedupRecord(i);
+			if(highestFloor == 0)
 			{
 				break;
 			}
-			layout.Add("stats_speedup_record_" + i,num);
+			layout.Add("stats_speedup_record_" + i,highestFloor);
 		}
 		
 		layout.AddBreak();

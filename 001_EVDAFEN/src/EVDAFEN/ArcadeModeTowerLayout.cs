@@ -22,24 +22,24 @@ namespace EVDAFEN
 
 		private static readonly CoinFormation[] CoinFormations = new CoinFormation[5]
 		{
-			new CoinFormation(0.9f, new float[8]
+			new CoinFormation(CoinFormationSpacing, new float[8]
 			{
 				-1f, 0f, 1f, 0f, -1f, 2f, 1f, 2f
 			}),
-			new CoinFormation(0.9f, new float[6]
+			new CoinFormation(CoinFormationSpacing, new float[6]
 			{
 				-2f, 0f, 0f, 0f, 2f, 0f
 			}),
-			new CoinFormation(0.9f, new float[12]
+			new CoinFormation(CoinFormationSpacing, new float[12]
 			{
 				-2f, 0f, 0f, 0f, 2f, 0f, -2f, 2f, 0f, 2f,
 				2f, 2f
 			}),
-			new CoinFormation(0.9f, new float[10]
+			new CoinFormation(CoinFormationSpacing, new float[10]
 			{
 				-2f, 0f, 0f, 0f, 2f, 0f, -1f, 2f, 1f, 2f
 			}),
-			new CoinFormation(0.9f, new float[6]
+			new CoinFormation(CoinFormationSpacing, new float[6]
 			{
 				-1f, 0f, 1f, 0f, 0f, 2f
 			})
@@ -113,28 +113,28 @@ namespace EVDAFEN
 		/// </summary>
 		public virtual string GetSkinAtHeight(float pHeight)
 		{
-			int num = GetFloorLevelAtHeight(pHeight) % 700;
-			if (num < 100)
+			int levelInCycle = GetFloorLevelAtHeight(pHeight) % 700;
+			if (levelInCycle < 100)
 			{
 				return "Stone";
 			}
-			if (num < 200)
+			if (levelInCycle < 200)
 			{
 				return "Snow";
 			}
-			if (num < 300)
+			if (levelInCycle < 300)
 			{
 				return "Metal";
 			}
-			if (num < 400)
+			if (levelInCycle < 400)
 			{
 				return "Awning";
 			}
-			if (num < 500)
+			if (levelInCycle < 500)
 			{
 				return "Laser";
 			}
-			if (num < 600)
+			if (levelInCycle < 600)
 			{
 				return "Mushroom";
 			}
@@ -148,54 +148,54 @@ namespace EVDAFEN
 		{
 			if (floorLevel > 1000 && floorLevel % 2 == 1)
 			{
-				float num = Mathf.Clamp((float)(floorLevel - 1000) / 500f, 0f, 1f);
-				if (UnityEngine.Random.value <= num)
+				float missingChance = Mathf.Clamp((floorLevel - 1000) / 500f, 0f, 1f);
+				if (UnityEngine.Random.value <= missingChance)
 				{
 					return 0;
 				}
 			}
-			int num2;
-			int num3;
+			int minWidth;
+			int maxWidth;
 			if (floorLevel < 50)
 			{
-				num2 = 7;
-				num3 = Mathf.RoundToInt(Mathf.Lerp(15f, 9f, (float)floorLevel / 50f));
+				minWidth = 7;
+				maxWidth = Mathf.RoundToInt(Mathf.Lerp(15f, 9f, floorLevel / 50f));
 			}
 			else if (floorLevel < 200)
 			{
-				num2 = 6;
-				num3 = Mathf.RoundToInt(Mathf.Lerp(13f, 7f, (float)(floorLevel - 50) / 150f));
+				minWidth = 6;
+				maxWidth = Mathf.RoundToInt(Mathf.Lerp(13f, 7f, (floorLevel - 50) / 150f));
 			}
 			else if (floorLevel < 300)
 			{
-				num2 = 5;
-				num3 = Mathf.RoundToInt(Mathf.Lerp(9f, 6f, (float)(floorLevel - 200) / 100f));
+				minWidth = 5;
+				maxWidth = Mathf.RoundToInt(Mathf.Lerp(9f, 6f, (floorLevel - 200) / 100f));
 			}
 			else if (floorLevel < 500)
 			{
-				num2 = 4;
-				num3 = Mathf.RoundToInt(Mathf.Lerp(7f, 4f, (float)(floorLevel - 300) / 200f));
+				minWidth = 4;
+				maxWidth = Mathf.RoundToInt(Mathf.Lerp(7f, 4f, (floorLevel - 300) / 200f));
 			}
 			else if (floorLevel < 750)
 			{
-				num2 = 3;
-				num3 = Mathf.RoundToInt(Mathf.Lerp(7f, 4f, (float)(floorLevel - 500) / 250f));
+				minWidth = 3;
+				maxWidth = Mathf.RoundToInt(Mathf.Lerp(7f, 4f, (floorLevel - 500) / 250f));
 			}
 			else if (floorLevel < 1000)
 			{
-				num2 = 3;
-				num3 = Mathf.RoundToInt(Mathf.Lerp(6f, 3f, (float)(floorLevel - 750) / 250f));
+				minWidth = 3;
+				maxWidth = Mathf.RoundToInt(Mathf.Lerp(6f, 3f, (floorLevel - 750) / 250f));
 			}
 			else if (floorLevel < 1500)
 			{
-				num2 = 2;
-				num3 = Mathf.RoundToInt(Mathf.Lerp(4f, 2f, (float)(floorLevel - 1000) / 500f));
+				minWidth = 2;
+				maxWidth = Mathf.RoundToInt(Mathf.Lerp(4f, 2f, (floorLevel - 1000) / 500f));
 			}
 			else
 			{
-				num2 = (num3 = 2);
+				minWidth = maxWidth = 2;
 			}
-			return UnityEngine.Random.Range(num2, num3 + 1);
+			return UnityEngine.Random.Range(minWidth, maxWidth + 1);
 		}
 
 		/// <summary>
@@ -235,20 +235,20 @@ namespace EVDAFEN
 			if (_currentFloorSection.StartFloor + _currentFloorSection.Height - 1 < pLevel)
 			{
 				GimmickSpawnData gimmickSpawnData = (_currentFloorSection.SpawnData == NormalSpawnDefinition) ? GetRandomSpawnData(pLevel) : NormalSpawnDefinition;
-				int pHeight;
+				int sectionHeight;
 				if (gimmickSpawnData != NormalSpawnDefinition)
 				{
-					float num = Mathf.Clamp01((float)(pLevel - gimmickSpawnData.BeginAtFloor) / (float)(gimmickSpawnData.MaxSectionLengthAtFloor - gimmickSpawnData.BeginAtFloor));
-					int num2 = (int)((float)gimmickSpawnData.MinSectionLength + num * (float)(gimmickSpawnData.MaxSectionLength - gimmickSpawnData.MinSectionLength));
-					pHeight = UnityEngine.Random.Range(gimmickSpawnData.MinSectionLength, num2);
+					float lengthProgress = Mathf.Clamp01((float)(pLevel - gimmickSpawnData.BeginAtFloor) / (gimmickSpawnData.MaxSectionLengthAtFloor - gimmickSpawnData.BeginAtFloor));
+					int maxLength = (int)(gimmickSpawnData.MinSectionLength + lengthProgress * (gimmickSpawnData.MaxSectionLength - gimmickSpawnData.MinSectionLength));
+					sectionHeight = UnityEngine.Random.Range(gimmickSpawnData.MinSectionLength, maxLength);
 				}
 				else
 				{
-					pHeight = UnityEngine.Random.Range(gimmickSpawnData.MinSectionLength, gimmickSpawnData.MaxSectionLength);
+					sectionHeight = UnityEngine.Random.Range(gimmickSpawnData.MinSectionLength, gimmickSpawnData.MaxSectionLength);
 				}
 				_currentFloorSection = new FloorSection
 				{
-					Height = pHeight,
+					Height = sectionHeight,
 					SpawnData = gimmickSpawnData,
 					StartFloor = pLevel
 				};
@@ -257,22 +257,21 @@ namespace EVDAFEN
 
 		private GimmickSpawnData GetRandomSpawnData(int pLevel)
 		{
-			List<GimmickSpawnData> list = new List<GimmickSpawnData>();
-			float num = 0f;
-			GimmickSpawnData[] gimmickSpawnDefinitions = GimmickSpawnDefinitions;
-			foreach (GimmickSpawnData gimmickSpawnData in gimmickSpawnDefinitions)
+			List<GimmickSpawnData> candidates = new List<GimmickSpawnData>();
+			float totalWeight = 0f;
+			foreach (GimmickSpawnData gimmickSpawnData in GimmickSpawnDefinitions)
 			{
 				if (gimmickSpawnData.BeginAtFloor <= pLevel && gimmickSpawnData.EndAtFloor >= pLevel)
 				{
-					list.Add(gimmickSpawnData);
-					num += gimmickSpawnData.Weight;
+					candidates.Add(gimmickSpawnData);
+					totalWeight += gimmickSpawnData.Weight;
 				}
 			}
-			float num2 = UnityEngine.Random.value * num;
-			foreach (GimmickSpawnData item in list)
+			float pick = UnityEngine.Random.value * totalWeight;
+			foreach (GimmickSpawnData item in candidates)
 			{
-				num2 -= item.Weight;
-				if (num2 <= 0f)
+				pick -= item.Weight;
+				if (pick <= 0f)
 				{
 					return item;
 				}
@@ -309,21 +308,21 @@ namespace EVDAFEN
 
 		public int GetFloorLevelAtHeight(float pHeight)
 		{
-			return Mathf.FloorToInt((pHeight + 0.1f) / 4.71f) + StartFloor;
+			return Mathf.FloorToInt((pHeight + 0.1f) / FloorSpacing) + StartFloor;
 		}
 
 		public float GetHeightAtFloorLevel(int pFloorLevel, bool pIgnoreStartFloor = false)
 		{
 			if (pIgnoreStartFloor)
 			{
-				return (float)pFloorLevel * 4.71f;
+				return pFloorLevel * FloorSpacing;
 			}
-			return (float)(pFloorLevel - StartFloor) * 4.71f;
+			return (pFloorLevel - StartFloor) * FloorSpacing;
 		}
 
 		public float GetNextFloorHeight(float pPreviousFloorHeight)
 		{
-			return pPreviousFloorHeight + 4.71f;
+			return pPreviousFloorHeight + FloorSpacing;
 		}
 
 		public float SegmentBaseWidth => 1f;

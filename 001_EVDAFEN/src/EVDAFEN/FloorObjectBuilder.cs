@@ -68,8 +68,8 @@ namespace EVDAFEN
 			{
 				throw new InvalidOperationException("Begin has not been called");
 			}
-			int num = UnityEngine.Random.Range(0, pChoices.Length);
-			Add((Transform)UnityEngine.Object.Instantiate(pChoices[num]), pSegmentWidth);
+			int choice = UnityEngine.Random.Range(0, pChoices.Length);
+			Add((Transform)UnityEngine.Object.Instantiate(pChoices[choice]), pSegmentWidth);
 		}
 
 		/// <summary>
@@ -93,14 +93,14 @@ namespace EVDAFEN
 				pSegment.localRotation = Quaternion.identity;
 				pSegment.parent = _segmentParent;
 				pSegment.localPosition = new Vector3(_leftOffset, 0f, 0f);
-				pSegment.gameObject.SetActive(value: true);
+				pSegment.gameObject.SetActive(true);
 				_buildingFloor.AddSegment(pSegment.gameObject, pSegmentWidth);
 			}
 			else
 			{
 				_buildingFloor.AddSegment(null, pSegmentWidth);
 			}
-			_leftOffset += (float)pSegmentWidth * SegmentWidthInWorldUnits;
+			_leftOffset += pSegmentWidth * SegmentWidthInWorldUnits;
 		}
 
 		/// <summary>
@@ -113,14 +113,14 @@ namespace EVDAFEN
 			{
 				throw new InvalidOperationException("Begin has not been called");
 			}
-			float num = 0f;
+			float segmentOffset = 0f;
 			foreach (Floor.SegmentMetadatum segmentMetadatum in _buildingFloor.SegmentMetadata)
 			{
 				if (segmentMetadatum.Segment != null)
 				{
-					segmentMetadatum.Segment.transform.localPosition = new Vector3((0f - _leftOffset) / 2f + num, 0f, 0f);
+					segmentMetadatum.Segment.transform.localPosition = new Vector3(-_leftOffset / 2f + segmentOffset, 0f, 0f);
 				}
-				num += (float)segmentMetadatum.Width * SegmentWidthInWorldUnits;
+				segmentOffset += segmentMetadatum.Width * SegmentWidthInWorldUnits;
 			}
 			Floor result = _buildingFloor;
 			_buildingObject = null;

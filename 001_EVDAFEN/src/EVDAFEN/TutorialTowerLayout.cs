@@ -108,10 +108,10 @@ namespace EVDAFEN
 
 		public IFloorDescription GetFloorDescription(float pHeight)
 		{
-			int num = GetFloorLevelAtHeight(pHeight) - 1;
-			if (num >= 0 && num < _scriptedFloors.Length)
+			int scriptIndex = GetFloorLevelAtHeight(pHeight) - 1;
+			if (scriptIndex >= 0 && scriptIndex < _scriptedFloors.Length)
 			{
-				ScriptedFloor scriptedFloor = _scriptedFloors[num];
+				ScriptedFloor scriptedFloor = _scriptedFloors[scriptIndex];
 				if (scriptedFloor.Width == 0)
 				{
 					return MissingFloorDescription.StaticInstance;
@@ -120,17 +120,17 @@ namespace EVDAFEN
 				{
 					return _baseLayout.GetFloorDescription(pHeight);
 				}
-				return new NormalFloorDescription(scriptedFloor.Width, (float)(-FullWidthInSegments / 2 + scriptedFloor.Position) * SegmentBaseWidth);
+				return new NormalFloorDescription(scriptedFloor.Width, (-FullWidthInSegments / 2 + scriptedFloor.Position) * SegmentBaseWidth);
 			}
 			return _baseLayout.GetFloorDescription(pHeight);
 		}
 
 		public bool GetCoinFormationForFloor(Floor pFloor, out CoinFormation pFormation)
 		{
-			int num = pFloor.OriginalLevel - 1;
-			if (num >= 0 && num < _scriptedFloors.Length)
+			int scriptIndex = pFloor.OriginalLevel - 1;
+			if (scriptIndex >= 0 && scriptIndex < _scriptedFloors.Length)
 			{
-				if (_scriptedFloors[num].CoinPile)
+				if (_scriptedFloors[scriptIndex].CoinPile)
 				{
 					pFormation = new CoinFormation(0.9f, new float[6] { -1f, 0f, 1f, 0f, 0f, 2f });
 					return true;
