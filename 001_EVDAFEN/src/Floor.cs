@@ -228,11 +228,11 @@ public sealed class Floor : MonoBehaviour
 
 
         if (_gameContext.Player.Movement.Position.y - Height < 22f) {
-            var pspawnPos = new Vector3(Left + 0.5f, Height);
+            var spawnPos = new Vector3(Left + 0.5f, Height);
             if (_skin.ShakeParticles != null) {
-                while (pspawnPos.x < Right) {
-                    ParticleBurstManager.Instance.Burst(_skin.ShakeParticles, pspawnPos);
-                    pspawnPos.x += _width / 4f;
+                while (spawnPos.x < Right) {
+                    ParticleBurstManager.Instance.Burst(_skin.ShakeParticles, spawnPos);
+                    spawnPos.x += _width / 4f;
                 }
             }
         }

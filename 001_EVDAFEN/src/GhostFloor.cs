@@ -46,9 +46,9 @@ public class GhostFloor : SpecialFloorBehavior {
 	    }
 
 	    // Check if a player is around and if so, make less visible.
-	    float pHeight = _myFloor.GameContext.Player.Movement.Position.y;
-	    float diff = Mathf.Abs(pHeight - _myFloor.Height);
-	    if (pHeight > _myFloor.Height) {
+	    float playerHeight = _myFloor.GameContext.Player.Movement.Position.y;
+	    float diff = Mathf.Abs(playerHeight - _myFloor.Height);
+	    if (playerHeight > _myFloor.Height) {
 	        a *= 1f - Mathf.Clamp01(diff / 16f);
 	    }
         else {

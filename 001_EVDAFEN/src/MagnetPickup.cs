@@ -37,7 +37,7 @@ public class MagnetPickup : Pickup
 		
 		MagnetUpgradeData upgradeData = this.GetUpgradeData<MagnetUpgradeData>(UpgradeData);
 		magnetEffect.RemoveCollidingPowerFromPlayer(pTakingPlayer);
-		magnetEffect.SwitchOn(pTakingPlayer, upgradeData, 100);
+		magnetEffect.SwitchOn(pTakingPlayer, upgradeData, CoinMagnet.NormalAttractionAcceleration);
 	}
 	
 	

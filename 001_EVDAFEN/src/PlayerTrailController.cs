@@ -63,11 +63,11 @@ public class PlayerTrailController : MonoBehaviour
     {
     }
 
-    private void OnLanded(Floor obj)
+    private void OnLanded(Floor pFloor)
     {
     }
 
-    private void OnPlaced(Floor obj)
+    private void OnPlaced(Floor pFloor)
     {
         this._trailParticles.enableEmission = false;
     }

@@ -130,7 +130,7 @@ public class PostgameLevelupMenuState : MenuState
 
 		float t = Mathf.Clamp( (Time.time - _beginTime) / (CoinRainDuration * SpeedMultiplier), 0f, 1f );
 		
-		int coinvalue = (int)( (float)_postgameParameter.LevelupCoinsRewarded * t );
+		int coinvalue = (int)( _postgameParameter.LevelupCoinsRewarded * t );
 		
 		SetCoinValue( coinvalue );
 

@@ -347,13 +347,13 @@ public class RewardTokenCashinMenuState : MenuState
 	
 	string[] GetCollectibleIds()
 	{
-		string[] list = new string[ScriptableDatabase<CollectibleDatabase>.Instance.Collectibles.Length];
+		string[] ids = new string[ScriptableDatabase<CollectibleDatabase>.Instance.Collectibles.Length];
 		for(int i = 0; i < ScriptableDatabase<CollectibleDatabase>.Instance.Collectibles.Length; ++i)
 		{
-			list[i] = ScriptableDatabase<CollectibleDatabase>.Instance.Collectibles[i].Id;
+			ids[i] = ScriptableDatabase<CollectibleDatabase>.Instance.Collectibles[i].Id;
 		}
 		
-		return(list);
+		return(ids);
 	}
 	
 	protected override void OnBack()

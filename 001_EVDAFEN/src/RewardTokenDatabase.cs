@@ -37,12 +37,12 @@ public class RewardTokenDatabase : ScriptableDatabase<RewardTokenDatabase>
 
     protected override void PostLoad()
     {
-        var list = new List<Reward>();
+        var allRewards = new List<Reward>();
         foreach ( var set in BrandingManifest<IcyTowerBranding>.Instance.RewardTokenRewardSets )
         {
-            list.AddRange(set.Rewards);
+            allRewards.AddRange(set.Rewards);
         }
-        Rewards = list.ToArray();
+        Rewards = allRewards.ToArray();
     }
     
     public Reward GetAppropriateReward(PlayerProfile pProfile)

@@ -20,7 +20,7 @@ public sealed class ScissorRectangle : MonoBehaviour
     
      public static void SetScissorRectangle(Camera pCamera, Rect pRectangle, float pScale)
     {
-        float screenAspect = pScale * Screen.width / (float)Screen.height;
+        float screenAspect = pScale * Screen.width / Screen.height;
 
         Rect fallbackRect = new Rect(
             0.5f + (pRectangle.x - 0.5f) / screenAspect,

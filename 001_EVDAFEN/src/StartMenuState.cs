@@ -26,7 +26,7 @@ public class StartMenuState : MenuState
 	{
 		base.Start();
 		this.GameCamera.MenuOffset = this.CameraOffsetClosed;
-		EVDAFEN.uFuga.onApplicationPause += (System.Action<bool>)(this.OnPause);
+		EVDAFEN.uFuga.onApplicationPause += this.OnPause;
 	}
 	
 	private void OnPause(bool pOnPause)

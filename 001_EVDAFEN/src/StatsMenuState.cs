@@ -48,9 +48,9 @@ public class StatsMenuState : MenuState
 
 	private void OnTrophyClicked(CollectibleDatabase.CollectibleData pTrophy)
 	{
-		string foo = EVDAFEN.LanguageManager.Instance.GetText("cl_name_decoration_left") + EVDAFEN.LanguageManager.Instance.GetText(pTrophy.NameStringId) + EVDAFEN.LanguageManager.Instance.GetText("cl_name_decoration_right") + "\n" + EVDAFEN.LanguageManager.Instance.GetText(pTrophy.DescriptionStringId);
+		string trophyText = EVDAFEN.LanguageManager.Instance.GetText("cl_name_decoration_left") + EVDAFEN.LanguageManager.Instance.GetText(pTrophy.NameStringId) + EVDAFEN.LanguageManager.Instance.GetText("cl_name_decoration_right") + "\n" + EVDAFEN.LanguageManager.Instance.GetText(pTrophy.DescriptionStringId);
 		MessagePopup.Parameters parameters = MessagePopup.Parameters.MakeMessage(
-			foo,
+			trophyText,
 			x => false);
 		parameters.IconCollection = this.TrophySpriteCollection;
 		parameters.IconName = pTrophy.RewardTokenIconId;
@@ -120,7 +120,7 @@ public class StatsMenuState : MenuState
 		layout.AddIfNonZero("stats_alltime_powershowers", stats.BoosterUsesPowerShower);
 		layout.AddIfNonZero("stats_alltime_quickfixes", stats.BoosterUsesQuickFix);
 		
-		layout.Add("stats_avgcoins", (stats.SessionsStarted > 0 ? ((float)profile.AlltimeCoinsCollected / (float)stats.SessionsStarted) : 0));
+		layout.Add("stats_avgcoins", (stats.SessionsStarted > 0 ? ((float)profile.AlltimeCoinsCollected / stats.SessionsStarted) : 0));
 		layout.Add("stats_avgfloors", stats.AverageFloorsPerSession);
 		
 		layout.Add("stats_stuntscompleted", profile.StuntsProgress.CompletedStuntsCount);

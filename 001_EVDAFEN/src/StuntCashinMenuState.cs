@@ -171,10 +171,9 @@ public class StuntCashinMenuState : MenuState
 	
 	private void ShowTutorialStep()
 	{
-		StuntCashinMenuState thisObject = this;
 		System.Func<int, bool> doContinue = (int button) =>
 			{
-				thisObject.DoContinue();
+				this.DoContinue();
 				return false;
 			};
 		

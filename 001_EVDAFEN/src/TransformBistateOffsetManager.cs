@@ -30,14 +30,14 @@ public class TransformBistateOffsetManager : MonoBehaviour
         if (UICamera != null)
         {
             _cornerOffset = GetCornerOffsetForCamera(UICamera);
-            _lastSeenAspectRatio = (float) Screen.width / (float) Screen.height;
+            _lastSeenAspectRatio = (float) Screen.width / Screen.height;
         }
     }
     
     public static Vector3 GetCornerOffsetForCamera(Camera pCamera)
     {
         Vector3 result = Vector3.zero;
-        float ar = (float) Screen.width / (float) Screen.height;
+        float ar = (float) Screen.width / Screen.height;
         
         // distance from the center of the view to its top-right corner
         result = pCamera.ViewportToWorldPoint(new Vector3(1.0f, 1.0f, 0f)) - pCamera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0f));
@@ -74,7 +74,7 @@ public class TransformBistateOffsetManager : MonoBehaviour
             }
             if (_instance != null)
             {
-                if (_instance._lastSeenAspectRatio != ( (float) Screen.width / (float) Screen.height))
+                if (_instance._lastSeenAspectRatio != ( (float) Screen.width / Screen.height))
                 {
                     _instance.UpdateOffsets();
                 }

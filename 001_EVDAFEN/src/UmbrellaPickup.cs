@@ -25,7 +25,7 @@ public class UmbrellaPickup : Pickup
 	{
 		EVDAFEN.IcyTowerMetrics.LogEvent("GamePowerup", UmbrellaPickup._metricEventParams, EVDAFEN.IcyTowerMetrics.StandardParams.Default);
 
-		UmbrellaPower umbrella = (UmbrellaPower) pTakingPlayer.GetComponentInChildren<UmbrellaPower>();
+		UmbrellaPower umbrella = pTakingPlayer.GetComponentInChildren<UmbrellaPower>();
 		if (umbrella != null)
 		{
 			umbrella.SwitchOff();

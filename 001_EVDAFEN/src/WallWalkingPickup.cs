@@ -29,7 +29,7 @@ public class WallWalkingPickup : Pickup
 		EVDAFEN.IcyTowerMetrics.LogEvent("GamePowerup", WallWalkingPickup._metricEventParams, EVDAFEN.IcyTowerMetrics.StandardParams.Default);
 		if (PowerupPrefab != null)
 		{
-			WallWalkingPower power = (WallWalkingPower) pTakingPlayer.GetComponentInChildren<WallWalkingPower>();
+			WallWalkingPower power = pTakingPlayer.GetComponentInChildren<WallWalkingPower>();
 			if (power == null)
 			{	
 				power = (WallWalkingPower) Object.Instantiate(PowerupPrefab);

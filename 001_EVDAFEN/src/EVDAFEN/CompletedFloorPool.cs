@@ -28,14 +28,14 @@ namespace EVDAFEN
 		/// </summary>
 		public void PoolFloor(Floor pFloor)
 		{
-			int count = pFloor.SegmentMetadata.Count;
-			RandomizedPool<Floor> value = null;
-			if (!_pools.TryGetValue(count, out value))
+			int segmentWidth = pFloor.SegmentMetadata.Count;
+			RandomizedPool<Floor> pool = null;
+			if (!_pools.TryGetValue(segmentWidth, out pool))
 			{
-				value = new RandomizedPool<Floor>();
-				_pools.Add(count, value);
+				pool = new RandomizedPool<Floor>();
+				_pools.Add(segmentWidth, pool);
 			}
-			value.Recycle(pFloor);
+			pool.Recycle(pFloor);
 		}
 
 		/// <summary>
@@ -45,15 +45,15 @@ namespace EVDAFEN
 		/// <returns>null if there are no floors of that width; else a floor.</returns>
 		public Floor GetFloor(int pSegmentWidth)
 		{
-			if (!_pools.TryGetValue(pSegmentWidth, out RandomizedPool<Floor> value))
+			if (!_pools.TryGetValue(pSegmentWidth, out RandomizedPool<Floor> pool))
 			{
 				return null;
 			}
-			if (value.Count < 1)
+			if (pool.Count < MinimumFloorsToAllowTaking)
 			{
 				return null;
 			}
-			return value.Take();
+			return pool.Take();
 		}
 
 		public void Clear()

@@ -70,13 +70,13 @@ namespace EVDAFEN
 		public override IFloorDescription GetFloorDescription(float pHeight)
 		{
 			int floorLevelAtHeight = GetFloorLevelAtHeight(pHeight);
-			bool pIsMilestone = IsMilestoneFloor(floorLevelAtHeight);
+			bool isMilestone = IsMilestoneFloor(floorLevelAtHeight);
 			if (_treasureInterval == 0)
 			{
 				_treasureInterval = base.StartFloor + UnityEngine.Random.Range(10, 25);
 				_treasureRandomGrowth = 0;
 			}
-			if (!pIsMilestone && floorLevelAtHeight >= _treasureInterval)
+			if (!isMilestone && floorLevelAtHeight >= _treasureInterval)
 			{
 				_treasureInterval = floorLevelAtHeight + UnityEngine.Random.Range(5, 10 + _treasureRandomGrowth) + _treasureRandomGrowth;
 				_treasureRandomGrowth = Mathf.Min(_treasureRandomGrowth + 1, 12);
