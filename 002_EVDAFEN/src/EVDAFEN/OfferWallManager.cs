@@ -157,9 +157,9 @@ namespace EVDAFEN
             var adapter = W3iAdapter.Instance;
         }
 
-        private void HandleW3iAdapterRedeemedCurrency(List<KeyValuePair<string, int>> obj)
+        private void HandleW3iAdapterRedeemedCurrency(List<KeyValuePair<string, int>> pRedeemed)
         {
-            foreach (var offerInfo in obj)
+            foreach (var offerInfo in pRedeemed)
             {
                 RedeemCurrency(offerInfo.Key, offerInfo.Value);
             }
